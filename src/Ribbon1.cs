@@ -58,6 +58,22 @@ namespace TalmeVel
         public Famille fam1;
 
         private System.ComponentModel.IContainer components;
+
+        public Ribbon1()
+            : base(Globals.Factory.GetRibbonFactory())
+        {
+            InitializeComponent();
+            list = new List<VariableClass>();
+            listSelection = new List<VariableClass>();
+            listAllVariable = new List<VariableClass>();
+            listColDV = new List<String>();
+            listeVariableGlobale = new List<VariableClass>();
+            listeVariableTypeGlobale = new List<VariableClass>();
+            listAllVariableDordalin = new List<VariableClass>();
+            listAllVariableDordalinTemp = new List<VariableClass>();
+            listBdd = new List<BDD>();
+            listFamille = new List<Famille>();
+        }
         internal RibbonGroup grpAdministration;
         internal RibbonToggleButton tbAcceder;
         internal RibbonGroup grpVariables;
@@ -2002,6 +2018,11 @@ namespace TalmeVel
             dDFamille.Enabled = false;
             editbRechercher.Enabled = false;
             Ribbon1_Load(sender, null);
+        }
+
+        // filled by the issue that delivers it
+        private void dDVariables_SelectionChanged(object sender, RibbonControlEventArgs e)
+        {
         }
 
         protected override void Dispose(bool disposing)

@@ -1158,6 +1158,10 @@ namespace TalmeVel
            
             return infoFinale;
         }
+        // filled by the issue that delivers it
+        private void modificationTableau(string grpSignet, string tabImbriqueVerticale)
+        {
+        }
         /// <summary>
         /// Copies column indexSource and pastes it at the end of row 1, cell indexDestination. It
         /// goes through the document selection, so the user's selection and the clipboard are
