@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using TalmeVel.Serveur;
+using Xunit;
+using Word = Microsoft.Office.Interop.Word;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TalmeVel.Tests
+{
+    /// <summary>
+    /// Starts the server stand-in once on the address of App.config, joins the add-in as the host
+    /// does, waits for its completions while the message loop runs, and closes the message boxes
+    /// and error windows it shows, keeping their texts.
+    /// </summary>
+    public static class Outils
+    {
+        public static readonly List<string> Messages = new List<string>();
+        private static readonly HashSet<Form> vus = new HashSet<Form>();
+        private static readonly System.Threading.Timer fermeur;
+
+        static Outils()
+        {
+            ServeurModule.Demarrer(new Uri(ConfigurationManager.AppSettings["adresseServeur-1"]).Port);
+            fermeur = new System.Threading.Timer(_ => FermerMessages(), null, 100, 100);
+        }
+
+        public static Ribbon1 Demarrer(out Word.Application word)
+        {
+            Ribbon1.id_section = 0;
+            Ribbon1.isDordalinDynamique = "non";
+            lock (Messages) Messages.Clear();
+            Ribbon1 ruban = (Ribbon1)Hote.Hote.Joindre(out word);
+            Attendre(() => ruban.dDTypedebase.Items.Count > 1, "les types de base");
+            return ruban;
+        }
+
+        public static void Attendre(Func<bool> condition, string quoi)
+        {
+            DateTime fin = DateTime.Now.AddSeconds(15);
+            while (!condition())
+            {
+                if (DateTime.Now > fin) throw new TimeoutException("Attendu : " + quoi + ". Messages : " + string.Join(" / ", Messages));
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>A private field of the add-in, for what it keeps without showing.</summary>
+        public static T Champ<T>(object objet, string nom)
+        {
+            return (T)objet.GetType().GetField(nom, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(objet);
+        }
+
+        private static void FermerMessages()
+        {
+            try
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    string texte = null;
+                    if (f.GetType().Name == "MessageBoxForm") texte = Champ<string>(f, "msgbox_text");
+                    else if (f is ChildException) texte = f.Text + " : " + f.Controls[0].Text;
+                    if (texte == null || !vus.Add(f)) continue;
+                    lock (Messages) Messages.Add(texte);
+                    f.BeginInvoke(new Action(f.Close));
+                }
+            }
+            catch (InvalidOperationException) { }
+        }
+    }
+}
