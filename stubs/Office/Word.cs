@@ -96,7 +96,7 @@ namespace Microsoft.Office.Interop.Word
                 using (var client = new WebClient()) contenu = client.DownloadData(chemin);
             else
                 contenu = File.ReadAllBytes(chemin);
-            var doc = new Document(this, Path.GetFileName(new Uri(chemin, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(chemin).LocalPath : chemin));
+            var doc = new Document(this, Path.GetFileName(chemin));
             doc.Lire(XDocument.Parse(System.Text.Encoding.UTF8.GetString(contenu)).Root);
             if (!chemin.StartsWith("http")) doc.FullName = chemin;
             liste.Add(doc);
