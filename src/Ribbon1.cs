@@ -1009,6 +1009,7 @@ namespace TalmeVel
 
                     }
                 }
+            }
                 foreach (VariableClass v in tabVariableRech)
                 {
                     // Labels built from strings have no field type set, so this test depends on
@@ -1022,7 +1023,6 @@ namespace TalmeVel
                     }
                 }
                 dDVariables.SelectedItemIndex = 0;
-            }
         }
         private void buttonTab_Click(object sender, EventArgs e)
         {

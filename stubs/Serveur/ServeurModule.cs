@@ -49,7 +49,17 @@
 //   updateNvelleRegleSurModele.php: POST idModele, idChamp, id, idCondition, val1, couleur, isCouleur, isGras, isSouligne, isItalic, taille, police, libelleVariable -> OK | ERR
 //   updatePJModeleDown.php / updatePJModeleUp.php: POST idPJ, ordre, ordreAncien, idModele -> OK | ERR
 //   updatePJNvelleRegleSurModele.php: POST id, listepj, signetAlerte -> OK | ERR
-// Endpoints added for the missing windows (other partial files of this folder): none yet.
+// Endpoints added for the missing windows (other partial files of this folder):
+//   ajoutImageComplement.php (ServeurAlertes.cs): POST id (alert), libelleSignet, cleImage (FileUpload key) -> id | ERR;
+//       the label is then listed by getAlerteurImageComp for the alert's template. Caller: fenImageComplement.button1_Click
+//   ajoutTexteComplementaire.php (ServeurAlertes.cs): POST id (alert), libelleSignet, texte -> id | ERR; the label is then
+//       listed by getAlerteurTextComp for the alert's template. Caller: fenTexteComplementaire.button1_Click
+//   ajoutVariableAlerte.php (ServeurAlertes.cs): POST idModele, idVariable, libelle, description -> new alert id | ERR.
+//       Callers: fenConditionAlphanum.buttonAjouter_Click, fenAutreCondition.button1_Click
+//   getScriptSurCondition.php (ServeurAlertes.cs): id (alert) -> idScript. Caller: fenScriptExterneSurCondition
+//   getVariableAlerte.php (ServeurAlertes.cs): idModele, idVariable -> id, libelleAlerte, descriptionAlerte, idModele,
+//       idVariable, typeInfo, idTypeInfo, code_modele (classe/VariableAlerte). Caller: fenConditionAlphanum.getAlerte
+//   updateScriptSurCondition.php (ServeurAlertes.cs): POST id (alert), idScript -> OK | ERR. Caller: fenScriptExterneSurCondition.button1_Click
 // An endpoint is a method "object <name>(Appel a)" of this class (name = the .php name without ".php"),
 // returning a string (XML or text), a byte[] (file) or null (404).
 using System;
