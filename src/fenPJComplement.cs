@@ -45,6 +45,8 @@ namespace TalmeVel
 			InitializeComponent();
 			varF = var;
 			idModeleF = idModele;
+			// The reply may come before the opener shows the window: its handle must exist for Invoke.
+			CreateHandle();
 			getPieceJointe(idModele, varF.id);
 		}
 

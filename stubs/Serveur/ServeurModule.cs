@@ -49,8 +49,13 @@
 //   updateNvelleRegleSurModele.php: POST idModele, idChamp, id, idCondition, val1, couleur, isCouleur, isGras, isSouligne, isItalic, taille, police, libelleVariable -> OK | ERR
 //   updatePJModeleDown.php / updatePJModeleUp.php: POST idPJ, ordre, ordreAncien, idModele -> OK | ERR
 //   updatePJNvelleRegleSurModele.php: POST id, listepj, signetAlerte -> OK | ERR
-// Endpoints added for the missing windows (other partial files of this folder): none yet.
-// An endpoint is a method "object <name>(Appel a)" of this class (name = the .php name without ".php"),
+// Endpoints added for the missing windows (other partial files of this folder):
+//   ServeurPiecesJointes.cs:
+//   deletePJModele.php: POST idPJ -> OK | ERR (the later attachments of its list move up) ; caller fenSupprimePJ
+//   getTypePJ.php: -> id, libelle (attachment types) ; caller fenPieceJointe
+//   updatePJArticleModele.php: POST idModele, mettrePJArticle (0|1), idTypePJ -> OK | ERR ; caller fenPieceJointe
+//   script/historique.php: cle -> cle, libelle (the seeded PHP script) | ERR ; caller fenApercuResultat
+// An endpoint is a method "object <name>(Appel a)" of this class (name = the .php path without ".php", '/' as '_'),
 // returning a string (XML or text), a byte[] (file) or null (404).
 using System;
 using System.Collections.Generic;
@@ -169,7 +174,7 @@ namespace TalmeVel.Serveur
                 if (chemin.StartsWith(Base))
                 {
                     string nom = chemin.Substring(Base.Length);
-                    MethodInfo m = nom.EndsWith(".php") ? GetType().GetMethod(nom.Substring(0, nom.Length - 4),
+                    MethodInfo m = nom.EndsWith(".php") ? GetType().GetMethod(nom.Substring(0, nom.Length - 4).Replace('/', '_'),
                         BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(Appel) }, null) : null;
                     lock (verrou)
                     {

@@ -26,6 +26,13 @@ namespace TalmeVel.Tests
 
         static Outils()
         {
+            // Under Mono, System.Web's first encoding (the server stand-in's, HttpHelper's) puts its own configuration
+            // system in place, which reads no AppSettings here: the next add-in would start with no company. Encode
+            // once, then put the first configuration system back.
+            FieldInfo systeme = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object configuration = systeme.GetValue(null);
+            System.Web.HttpUtility.UrlEncode(" ");
+            systeme.SetValue(null, configuration);
             ServeurModule.Demarrer(new Uri(ConfigurationManager.AppSettings["adresseServeur-1"]).Port);
             fermeur = new System.Threading.Timer(_ => FermerMessages(), null, 100, 100);
         }
