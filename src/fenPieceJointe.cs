@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Net;
@@ -10,18 +11,24 @@ using TalmeVel.classe;
 namespace TalmeVel
 {
     /// <summary>
-    /// The template's own attachments, those with no condition, handled as fenPJComplement does,
-    /// and the template's option to attach the articles' attachments, with their type.
+    /// The template's own attachments, those with no condition, handled in fenPJComplement, and
+    /// the template's option to attach the articles' attachments, with their type.
     /// </summary>
-    public class fenPieceJointe : fenPJComplement
+    public class fenPieceJointe : Form
     {
-        private int idModeleP;
+        private int idModeleF;
 
-        private int mettrePJArticleP;
+        private int mettrePJArticleF;
 
-        private int idTypePJP;
+        private int idTypePJF;
 
         private List<TypePJ> listTypePJ;
+
+        private IContainer components;
+
+        private GroupBox groupPJModele;
+
+        private Button buttonPJ;
 
         private GroupBox groupPJArticle;
 
@@ -33,11 +40,12 @@ namespace TalmeVel
 
         private Button buttonEnregistrer;
 
+        private Button button1;
+
         public fenPieceJointe(int idModele)
-            : base(idModele, new VariableAlerte())
         {
             InitializeComponent();
-            idModeleP = idModele;
+            idModeleF = idModele;
             checkPJArticle.Checked = Globals.ThisAddIn.mettrePJArticle > 0;
         }
 
@@ -89,18 +97,28 @@ namespace TalmeVel
             }
         }
 
+        /// <summary>
+        /// The template's own attachments are those whose condition is empty.
+        /// </summary>
+        private void buttonPJ_Click(object sender, EventArgs e)
+        {
+            fenPJComplement f = new fenPJComplement(idModeleF, new VariableAlerte());
+            f.Text = "Pièces jointes du modèle";
+            f.Show();
+        }
+
         private void buttonEnregistrer_Click(object sender, EventArgs e)
         {
             TypePJ type = (TypePJ)comboTypePJ.SelectedItem;
-            mettrePJArticleP = checkPJArticle.Checked ? 1 : 0;
-            idTypePJP = type != null ? type.id : 0;
+            mettrePJArticleF = checkPJArticle.Checked ? 1 : 0;
+            idTypePJF = type != null ? type.id : 0;
             try
             {
                 KeyValuePair<string, string>[] parameters = new KeyValuePair<string, string>[]
                 {
-                    new KeyValuePair<string, string>("idModele", string.Format("{0}", idModeleP)),
-                    new KeyValuePair<string, string>("mettrePJArticle", string.Format("{0}", mettrePJArticleP)),
-                    new KeyValuePair<string, string>("idTypePJ", string.Format("{0}", idTypePJP))
+                    new KeyValuePair<string, string>("idModele", string.Format("{0}", idModeleF)),
+                    new KeyValuePair<string, string>("mettrePJArticle", string.Format("{0}", mettrePJArticleF)),
+                    new KeyValuePair<string, string>("idTypePJ", string.Format("{0}", idTypePJF))
                 };
                 HttpHelper updatePJArticle = new HttpHelper(new Uri(string.Format("{0}/updatePJArticleModele.php", Globals.ThisAddIn.adresseRecupUpload)), "POST", parameters);
                 updatePJArticle.ResponseComplete += AddCompleteUpdatePJArticle;
@@ -124,32 +142,64 @@ namespace TalmeVel
             }
             else
             {
-                Globals.ThisAddIn.mettrePJArticle = mettrePJArticleP;
-                Globals.ThisAddIn.idTypePJARticle = idTypePJP;
+                Globals.ThisAddIn.mettrePJArticle = mettrePJArticleF;
+                Globals.ThisAddIn.idTypePJARticle = idTypePJF;
             }
+        }
+
+        private void button1_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
         {
+            this.groupPJModele = new GroupBox();
+            this.buttonPJ = new Button();
             this.groupPJArticle = new GroupBox();
             this.checkPJArticle = new CheckBox();
             this.labelTypePJ = new Label();
             this.comboTypePJ = new ComboBox();
             this.buttonEnregistrer = new Button();
+            this.button1 = new Button();
+            this.groupPJModele.SuspendLayout();
             this.groupPJArticle.SuspendLayout();
             this.SuspendLayout();
+            this.groupPJModele.Controls.Add(this.buttonPJ);
+            this.groupPJModele.Location = new Point(12, 12);
+            this.groupPJModele.Name = "groupPJModele";
+            this.groupPJModele.Size = new Size(300, 60);
+            this.groupPJModele.TabIndex = 0;
+            this.groupPJModele.TabStop = false;
+            this.groupPJModele.Text = "Pièces jointes du modèle";
+            this.buttonPJ.Location = new Point(15, 22);
+            this.buttonPJ.Name = "buttonPJ";
+            this.buttonPJ.Size = new Size(270, 23);
+            this.buttonPJ.TabIndex = 0;
+            this.buttonPJ.Text = "Ajouter, ordonner, ouvrir ou supprimer";
+            this.buttonPJ.UseVisualStyleBackColor = true;
+            this.buttonPJ.Click += new EventHandler(this.buttonPJ_Click);
             this.groupPJArticle.Controls.Add(this.buttonEnregistrer);
             this.groupPJArticle.Controls.Add(this.comboTypePJ);
             this.groupPJArticle.Controls.Add(this.labelTypePJ);
             this.groupPJArticle.Controls.Add(this.checkPJArticle);
-            this.groupPJArticle.Location = new Point(370, 17);
+            this.groupPJArticle.Location = new Point(12, 82);
             this.groupPJArticle.Name = "groupPJArticle";
-            this.groupPJArticle.Size = new Size(236, 168);
-            this.groupPJArticle.TabIndex = 14;
+            this.groupPJArticle.Size = new Size(300, 130);
+            this.groupPJArticle.TabIndex = 1;
             this.groupPJArticle.TabStop = false;
             this.groupPJArticle.Text = "Pièces jointes des articles";
             this.checkPJArticle.AutoSize = true;
-            this.checkPJArticle.Location = new Point(12, 26);
+            this.checkPJArticle.Location = new Point(15, 24);
             this.checkPJArticle.Name = "checkPJArticle";
             this.checkPJArticle.Size = new Size(207, 17);
             this.checkPJArticle.TabIndex = 0;
@@ -163,22 +213,35 @@ namespace TalmeVel
             this.labelTypePJ.Text = "Type de pièce jointe :";
             this.comboTypePJ.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboTypePJ.FormattingEnabled = true;
-            this.comboTypePJ.Location = new Point(15, 76);
+            this.comboTypePJ.Location = new Point(134, 55);
             this.comboTypePJ.Name = "comboTypePJ";
-            this.comboTypePJ.Size = new Size(205, 21);
+            this.comboTypePJ.Size = new Size(151, 21);
             this.comboTypePJ.TabIndex = 2;
-            this.buttonEnregistrer.Location = new Point(133, 128);
+            this.buttonEnregistrer.Location = new Point(198, 94);
             this.buttonEnregistrer.Name = "buttonEnregistrer";
             this.buttonEnregistrer.Size = new Size(87, 23);
             this.buttonEnregistrer.TabIndex = 3;
             this.buttonEnregistrer.Text = "Enregistrer";
             this.buttonEnregistrer.UseVisualStyleBackColor = true;
             this.buttonEnregistrer.Click += new EventHandler(this.buttonEnregistrer_Click);
-            this.ClientSize = new Size(618, 242);
+            this.button1.Location = new Point(225, 222);
+            this.button1.Name = "button1";
+            this.button1.Size = new Size(87, 23);
+            this.button1.TabIndex = 2;
+            this.button1.Text = "Fermer";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new EventHandler(this.button1_Click);
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(324, 256);
+            this.Controls.Add(this.button1);
             this.Controls.Add(this.groupPJArticle);
+            this.Controls.Add(this.groupPJModele);
             this.Name = "fenPieceJointe";
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Pièces jointes du modèle";
             this.Load += new EventHandler(this.fenPieceJointe_Load);
+            this.groupPJModele.ResumeLayout(false);
             this.groupPJArticle.ResumeLayout(false);
             this.groupPJArticle.PerformLayout();
             this.ResumeLayout(false);

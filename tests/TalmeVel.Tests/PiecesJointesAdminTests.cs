@@ -35,11 +35,11 @@ namespace TalmeVel.Tests
         {
             ruban.tbPJ.Cliquer();
             fenPieceJointe fen = Ouverte<fenPieceJointe>();
-            Outils.Attendre(() => C<ListBox>(fen, "listPieceJointe").DataSource != null && C<ComboBox>(fen, "comboTypePJ").Items.Count == 2, "les listes");
+            Outils.Attendre(() => C<ComboBox>(fen, "comboTypePJ").Items.Count == 2, "les types de pièce jointe");
             return fen;
         }
 
-        private static List<PieceJointe> Liste(fenPieceJointe fen)
+        private static List<PieceJointe> Liste(fenPJComplement fen)
         {
             return C<ListBox>(fen, "listPieceJointe").Items.Cast<PieceJointe>().ToList();
         }
@@ -74,7 +74,10 @@ namespace TalmeVel.Tests
         {
             Word.Application word;
             Ribbon1 ruban = Outils.Demarrer(out word);
-            fenPieceJointe fen = OuvrirPJ(ruban);
+            fenPieceJointe pj = OuvrirPJ(ruban);
+            C<Button>(pj, "buttonPJ").PerformClick();
+            fenPJComplement fen = Ouverte<fenPJComplement>();
+            Outils.Attendre(() => C<ListBox>(fen, "listPieceJointe").DataSource != null, "la liste");
             string dossier = Path.Combine(Path.GetTempPath(), "pj" + ruban.idModele);
             Directory.CreateDirectory(dossier);
             foreach (string nom in new[] { "plan.pdf", "photo.png" })
@@ -99,6 +102,7 @@ namespace TalmeVel.Tests
             Assert.Equal("contenu de plan.pdf", new WebClient().DownloadString(Globals.ThisAddIn.adresseRecupUpload + "/getPj.php?id=" + reste.id));
             Assert.Empty(Outils.Messages);
             fen.Close();
+            pj.Close();
         }
 
         [Fact]
