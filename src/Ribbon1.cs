@@ -1423,6 +1423,8 @@ namespace TalmeVel
                     {
                         
                         XDocument doc = XDocument.Parse(page1);
+                        // Kept for fen_FormClosed, which re-reads the families of the current type.
+                        listeFamille = doc;
                         var familles = from data in doc.Descendants("DATA")
                                                  select new Famille
                                                  {

@@ -32,6 +32,10 @@ namespace TalmeVel
             this.label3 = new System.Windows.Forms.Label();
             this.textCritere = new System.Windows.Forms.TextBox();
             this.linkLabel1 = new System.Windows.Forms.LinkLabel();
+            this.button3 = new System.Windows.Forms.Button();
+            this.button4 = new System.Windows.Forms.Button();
+            this.button5 = new System.Windows.Forms.Button();
+            this.buttonPJ = new System.Windows.Forms.Button();
             this.groupBox1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -180,12 +184,56 @@ namespace TalmeVel
             this.linkLabel1.Text = "Autres résultats";
             this.linkLabel1.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
             // 
+            // button3
+            // 
+            this.button3.Location = new System.Drawing.Point(7, 155);
+            this.button3.Name = "button3";
+            this.button3.Size = new System.Drawing.Size(95, 23);
+            this.button3.TabIndex = 9;
+            this.button3.Text = "Texte";
+            this.button3.UseVisualStyleBackColor = true;
+            this.button3.Click += new System.EventHandler(this.button3_Click);
+            // 
+            // button4
+            // 
+            this.button4.Location = new System.Drawing.Point(108, 155);
+            this.button4.Name = "button4";
+            this.button4.Size = new System.Drawing.Size(95, 23);
+            this.button4.TabIndex = 10;
+            this.button4.Text = "Image";
+            this.button4.UseVisualStyleBackColor = true;
+            this.button4.Click += new System.EventHandler(this.button4_Click);
+            // 
+            // button5
+            // 
+            this.button5.Location = new System.Drawing.Point(209, 155);
+            this.button5.Name = "button5";
+            this.button5.Size = new System.Drawing.Size(95, 23);
+            this.button5.TabIndex = 11;
+            this.button5.Text = "Script";
+            this.button5.UseVisualStyleBackColor = true;
+            this.button5.Click += new System.EventHandler(this.button5_Click);
+            // 
+            // buttonPJ
+            // 
+            this.buttonPJ.Location = new System.Drawing.Point(310, 155);
+            this.buttonPJ.Name = "buttonPJ";
+            this.buttonPJ.Size = new System.Drawing.Size(95, 23);
+            this.buttonPJ.TabIndex = 12;
+            this.buttonPJ.Text = "Pièces jointes";
+            this.buttonPJ.UseVisualStyleBackColor = true;
+            this.buttonPJ.Click += new System.EventHandler(this.buttonPJ_Click);
+            // 
             // fenPlacerCondition
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(411, 361);
             this.Controls.Add(this.linkLabel1);
+            this.Controls.Add(this.button3);
+            this.Controls.Add(this.button4);
+            this.Controls.Add(this.button5);
+            this.Controls.Add(this.buttonPJ);
             this.Controls.Add(this.textCritere);
             this.Controls.Add(this.label3);
             this.Controls.Add(this.button2);
@@ -221,5 +269,9 @@ namespace TalmeVel
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.TextBox textCritere;
         private System.Windows.Forms.LinkLabel linkLabel1;
+        private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button button4;
+        private System.Windows.Forms.Button button5;
+        private System.Windows.Forms.Button buttonPJ;
     }
 }

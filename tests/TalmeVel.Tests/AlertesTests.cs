@@ -209,8 +209,36 @@ namespace TalmeVel.Tests
             Outils.Attendre(() => Ctrl<ComboBox>(g, "comboBox1").Items.Count == 3, "les conditions du type Texte");
 
             Ctrl<ComboBox>(alertes, "comboVariable").SelectedIndex = 1;
+            Outils.Attendre(() => Ctrl<ListBox>(alertes, "listBoxAlerte").Items.Count == 0, "les alertes de la ville");
             Ctrl<ComboBox>(alertes, "comboVariable").SelectedIndex = 0;
             Outils.Attendre(() => Ctrl<ListBox>(alertes, "listBoxAlerte").Items.Count == 2, "les deux alertes du nom");
+        }
+
+        [Fact]
+        public void Les_pieces_jointes_de_la_condition_se_reordonnent_et_se_suppriment()
+        {
+            fenConditionAlphanum alertes;
+            Ctrl<Button>(Condition(out alertes), "buttonPJ").PerformClick();
+            fenPJComplement f = Fenetre<fenPJComplement>();
+            ListBox liste = Ctrl<ListBox>(f, "listPieceJointe");
+            Outils.Attendre(() => liste.DataSource != null, "la liste");
+            foreach (string nom in new[] { "a.pdf", "b.pdf" })
+            {
+                string chemin = Path.Combine(Path.GetTempPath(), nom);
+                File.WriteAllText(chemin, nom);
+                int avant = liste.Items.Count;
+                PiecesJointesAdminTests.ChoisirFichier(Ctrl<Button>(f, "button2"), chemin);
+                Outils.Attendre(() => liste.Items.Count == avant + 1, nom);
+            }
+            liste.SelectedIndex = 0;
+            Ctrl<Button>(f, "buttonDown").PerformClick();
+            Outils.Attendre(() => ((PieceJointe)liste.Items[0]).libelle == "b.pdf", "a.pdf descendu");
+            liste.SelectedIndex = 0;
+            Ctrl<Button>(f, "button3").PerformClick();
+            Ctrl<Button>(Fenetre<fenSupprimePJ>(), "button1").PerformClick();
+            Outils.Attendre(() => liste.Items.Count == 1, "la suppression");
+            Assert.Equal(new object[] { "a.pdf", 1 }, new object[] { ((PieceJointe)liste.Items[0]).libelle, ((PieceJointe)liste.Items[0]).ordre });
+            Assert.DoesNotContain("<DATA>", Get("getPJSurModele.php?condition_id=&cle=" + ruban.idModele));
         }
     }
 }

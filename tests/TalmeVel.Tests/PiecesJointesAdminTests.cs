@@ -45,7 +45,7 @@ namespace TalmeVel.Tests
         }
 
         /// <summary>Picks a file in the open-file dialog that the button shows, as a user types its name there.</summary>
-        private static void ChoisirFichier(Button bouton, string chemin)
+        internal static void ChoisirFichier(Button bouton, string chemin)
         {
             var minuterie = new Timer { Interval = 50 };
             minuterie.Tick += (s, e) =>
