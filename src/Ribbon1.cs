@@ -1802,7 +1802,7 @@ namespace TalmeVel
                             {
                                 idModele = 0;
                             }
-                            String mainDir = "C:\\brabevia";
+                            String mainDir = Config.dossierLocal;
 
                             if (!System.IO.Directory.Exists(mainDir))
                             {
@@ -1843,7 +1843,7 @@ namespace TalmeVel
                         }
                         else
                         {
-                            String mainDir = "C:\\brabevia";
+                            String mainDir = Config.dossierLocal;
 
                             if (!System.IO.Directory.Exists(mainDir))
                             {
