@@ -97,7 +97,7 @@ namespace Microsoft.Office.Interop.Word
             else
                 contenu = File.ReadAllBytes(chemin);
             var doc = new Document(this, Path.GetFileName(new Uri(chemin, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(chemin).LocalPath : chemin));
-            doc.Lire(XDocument.Parse(System.Text.Encoding.UTF8.GetString(contenu)).Root);
+            doc.Lire(XDocument.Load(new MemoryStream(contenu)).Root);
             if (!chemin.StartsWith("http")) doc.FullName = chemin;
             liste.Add(doc);
             return doc;

@@ -35,6 +35,11 @@ namespace TalmeVel.Tests
             Ribbon1.id_section = 0;
             Ribbon1.isDordalinDynamique = "non";
             lock (Messages) Messages.Clear();
+            // Mono's System.Web, at its first use (HttpUtility in the POSTs), swaps in a configuration
+            // system that finds no appSettings without an entry assembly, as under the test runner:
+            // the client one is put back so that each join reads App.config again.
+            FieldInfo systeme = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            if (systeme != null) systeme.SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
             Ribbon1 ruban = (Ribbon1)Hote.Hote.Joindre(out word);
             Attendre(() => ruban.dDTypedebase.Items.Count > 1, "les types de base");
             return ruban;
