@@ -34,6 +34,9 @@ namespace TalmeVel
             listIdTableauSaveF = listIdTableauSave;
             textNomModel.Text = Globals.ThisAddIn.nomModele;
             id_section = id_sec;
+            // The reply may come before the caller shows the window: the handle is created first so
+            // that its Invoke finds the window.
+            CreateHandle();
             getTypeModeleDoc();
         }
 
@@ -409,7 +412,7 @@ namespace TalmeVel
         /// <param name="idDoc"></param>
         private void updateModele(int idDoc)
         {
-            String path = "C:\\brabevia\\modeleTemp2.doc";
+            String path = Config.dossierLocal + "/modeleTemp2.doc";
 
             FileInfo fileInfo = new FileInfo(path);
 

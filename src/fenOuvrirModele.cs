@@ -24,6 +24,9 @@ namespace TalmeVel
         public fenOuvrirModele(Ribbon1 rb)
         {
             InitializeComponent();
+            // The reply may come before the caller shows the window: the handle is created first so
+            // that its Invoke finds the window.
+            CreateHandle();
             getTypeModele();
             this.rb1 = rb;
         }
