@@ -49,7 +49,9 @@
 //   updateNvelleRegleSurModele.php: POST idModele, idChamp, id, idCondition, val1, couleur, isCouleur, isGras, isSouligne, isItalic, taille, police, libelleVariable -> OK | ERR
 //   updatePJModeleDown.php / updatePJModeleUp.php: POST idPJ, ordre, ordreAncien, idModele -> OK | ERR
 //   updatePJNvelleRegleSurModele.php: POST id, listepj, signetAlerte -> OK | ERR
-// Endpoints added for the missing windows (other partial files of this folder): none yet.
+// Endpoints added for the missing windows (other partial files of this folder):
+//   ajoutDupplicationModele.php (ServeurDupplication.cs): POST idModele, nomModele, idType -> id of the copy | ERR;
+//       copies the template's record, stored document, field and table links; caller fenDupplicationModele.button1_Click
 // An endpoint is a method "object <name>(Appel a)" of this class (name = the .php name without ".php"),
 // returning a string (XML or text), a byte[] (file) or null (404).
 using System;
