@@ -121,6 +121,10 @@ namespace TalmeVel.Serveur
         ServeurModule(int port, string fichierDonnees)
         {
             Port = port;
+            // Under Mono, HttpUtility's default encoder reads the web configuration, which replaces the
+            // process's configuration system: an add-in run in the same process (the tests) would lose
+            // its App.config. The plain encoder reads nothing.
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
             if (File.Exists(fichierDonnees))
                 foreach (var e in XDocument.Load(fichierDonnees).Root.Elements())
                 {
