@@ -14,7 +14,7 @@ namespace TalmeVel.Tests
             Word.Application word;
             Ribbon1 ruban = Outils.Demarrer(out word);
 
-            Assert.Equal(new[] { "Société de démonstration" }, ruban.dDSociete.Items.Select(i => i.Label));
+            Assert.Equal(new[] { "Société de démonstration", "Société Nord" }, ruban.dDSociete.Items.Select(i => i.Label));
             Assert.Equal(new[] { " ", "Gestion commerciale", "Comptabilité", "Dordalin Sections" }, ruban.dDTypedebase.Items.Select(i => i.Label));
             Outils.Attendre(() => Outils.Champ<List<VariableClass>>(ruban, "listAllVariable").Any(v => v.libelleVariable == "NOM_CLIENT"), "les variables");
             Assert.True(ruban.tbCreer.Enabled);
