@@ -465,6 +465,7 @@ namespace TalmeVel
                     {
                         RibbonDropDownItem itemLib = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
                         itemLib.Label = fam.libelle;
+                        itemLib.Tag = fam;
                         dDFamille.Items.Add(itemLib);
                         alerteurExiste = true;
                     }
@@ -513,6 +514,7 @@ namespace TalmeVel
                     {
                         RibbonDropDownItem itemLib = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
                         itemLib.Label = fam.libelle;
+                        itemLib.Tag = fam;
                         dDFamille.Items.Add(itemLib);
                         alerteurExiste = true;
                     }
@@ -1011,8 +1013,8 @@ namespace TalmeVel
                 }
                 foreach (VariableClass v in tabVariableRech)
                 {
-                    // Labels built from strings have no field type set, so this test depends on
-                    // VariableClass initialising typeChampModele.
+                    // Labels built from strings keep the field type "1" that VariableClass starts
+                    // with, so they are listed.
                     if (v.typeChampModele.Equals("1"))
                     {
                         RibbonDropDownItem item1 = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
@@ -2020,9 +2022,36 @@ namespace TalmeVel
             Ribbon1_Load(sender, null);
         }
 
-        // filled by the issue that delivers it
+        /// <summary>
+        /// Inserts the chosen variable at the cursor: its code as text, inside a bookmark
+        /// "&lt;code&gt;_n", n the first of 1 to 5 not in the document, then "&lt;code&gt;___n" from
+        /// 6 on (the names tbEnregistrer_Click and tbAlerteur_Click look for). The cursor moves
+        /// after it. The blank first item, whose code is "", inserts nothing.
+        /// </summary>
         private void dDVariables_SelectionChanged(object sender, RibbonControlEventArgs e)
         {
+            try
+            {
+                VariableClass variable = (VariableClass)dDVariables.SelectedItem.Tag;
+                if (!variable.libelleVariable.Equals(""))
+                {
+                    Document doc = Globals.ThisAddIn.Application.ActiveDocument;
+                    int n = 1;
+                    while (doc.Bookmarks.Exists(variable.libelleVariable + (n <= 5 ? "_" : "___") + n))
+                    {
+                        n++;
+                    }
+                    Range range = doc.ActiveWindow.Selection.Range;
+                    range.Text = variable.libelleVariable;
+                    object signet = range;
+                    doc.Bookmarks.Add(variable.libelleVariable + (n <= 5 ? "_" : "___") + n, ref signet);
+                    doc.ActiveWindow.Selection.SetRange(range.End, range.End);
+                }
+            }
+            catch (Exception err)
+            {
+                ExceptionHelper.displayMessageBox(err);
+            }
         }
 
         protected override void Dispose(bool disposing)

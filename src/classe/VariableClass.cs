@@ -25,7 +25,7 @@ namespace TalmeVel.classe
 
         public string libelleVariableCompletAvecCompteur { set; get; }
 
-        public string typeChampModele { get; set; }
+        public string typeChampModele { get; set; } = "1"; // until a reply sets it: the ribbon lists "1"
 
         public int idIndex { set; get; }
 
