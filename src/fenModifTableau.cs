@@ -75,6 +75,9 @@ namespace TalmeVel
             this.id_SectionTab = idSec;
             // The nested-table option is offered only when no section id is given (idSec <= 0).
             this.checkBox1.Visible = this.id_SectionTab <= 0;
+            // The handlers fill the controls through Invoke, which needs the window's handle: it is
+            // made before the requests start, since a reply can come before the window is shown.
+            this.CreateHandle();
             getTypeVariableTableau();
             listeOperation.Add("Min");
             listeOperation.Add("Max");
@@ -959,6 +962,9 @@ namespace TalmeVel
                 listeVariableChoisitGP.Remove(var);
                 listBox2.Invoke(new MethodInvoker(delegate
                 {
+                    // The list has lost an item: its binding position is brought back within it,
+                    // else binding it again selects a row that is no longer there.
+                    ((CurrencyManager)listBox2.BindingContext[listeVariableChoisit]).Refresh();
                     listBox2.DataSource = null;
                     listBox2.DataSource = listeVariableChoisit;
                     listBox2.DisplayMember = "libelle";
@@ -1158,9 +1164,68 @@ namespace TalmeVel
            
             return infoFinale;
         }
-        // filled by the issue that delivers it
+        /// <summary>
+        /// Adds the chosen columns, in display order, before the old ones, which the caller then
+        /// deletes from the right. Each new column gets its label in row 1 and its code in row 2
+        /// (row 1 in a one-row table), and the format of the old column of the same code: a later
+        /// column is that old column copied after the previous new one; the first column, which
+        /// has no new column before it, and a field the table did not have are added empty. The
+        /// column whose code is grpSignet gets, under its code, a table of the chosen nested
+        /// fields: one row of codes when tabImbriqueVerticale is "0", else one row per field, the
+        /// label before the code for the kinds with a header (2 and 4).
+        /// </summary>
         private void modificationTableau(string grpSignet, string tabImbriqueVerticale)
         {
+            int ligneCode = tableRecup.Rows.Count == 1 ? 1 : 2;
+            int nbAjout = 0;
+            foreach (VariableClassRecup var in listeVariableChoisit)
+            {
+                // 1-based position of the old column with this code, 0 when there is none. The old
+                // columns follow the nbAjout columns already added.
+                int indexAncien = listeVariableChoisitInit.FindIndex(v => v.code.Equals(var.code)) + 1;
+                if (indexAncien > 0 && nbAjout > 0)
+                {
+                    couperCollerColomn(tableRecup, nbAjout + indexAncien, nbAjout);
+                }
+                else
+                {
+                    object avant = tableRecup.Columns[nbAjout + 1];
+                    tableRecup.Columns.Add(ref avant);
+                    if (indexAncien > 0)
+                    {
+                        copierCollerStyleColomn(tableRecup, nbAjout + 1 + indexAncien, nbAjout + 1);
+                    }
+                }
+                nbAjout++;
+                if (ligneCode == 2)
+                {
+                    tableRecup.Cell(1, nbAjout).Range.Text = var.libelle;
+                }
+                // Replacing the code cell's text also drops a nested table copied with the column.
+                tableRecup.Cell(ligneCode, nbAjout).Range.Text = var.code;
+                if (var.code.Equals(grpSignet))
+                {
+                    // A new paragraph after the code, so the cell's text still starts with the code
+                    // alone, then the nested table there.
+                    Microsoft.Office.Interop.Word.Range rangeCode = tableRecup.Cell(ligneCode, nbAjout).Range;
+                    Microsoft.Office.Interop.Word.Selection selection = Globals.ThisAddIn.Application.ActiveWindow.Selection;
+                    selection.SetRange(rangeCode.End - 1, rangeCode.End - 1);
+                    selection.TypeText("\r");
+                    bool horizontal = tabImbriqueVerticale.Equals("0");
+                    bool entete = tabImbriqueVerticale.Equals("2") || tabImbriqueVerticale.Equals("4");
+                    int nbImb = listVarChoisitImbrique.Count;
+                    Microsoft.Office.Interop.Word.Table tabImb = rangeCode.Tables.Add(selection.Range, horizontal ? 1 : nbImb, horizontal ? nbImb : (entete ? 2 : 1), ref oMissing, ref oMissing);
+                    for (int res = 1; res <= nbImb; res++)
+                    {
+                        VariableClass varImb = listVarChoisitImbrique[res - 1];
+                        if (entete)
+                        {
+                            tabImb.Cell(res, 1).Range.Text = varImb.libelleVariableComplet;
+                        }
+                        tabImb.Cell(horizontal ? 1 : res, horizontal ? res : (entete ? 2 : 1)).Range.Text = varImb.libelleVariable;
+                    }
+                }
+            }
         }
         /// <summary>
         /// Copies column indexSource and pastes it at the end of row 1, cell indexDestination. It
@@ -1241,8 +1306,8 @@ namespace TalmeVel
         #endregion
 
         /// <summary>
-        /// Save: rebuilds the Word table from the chosen columns, posts the layout to the server,
-        /// and closes the dialog. The document upload happens in AddCompleteNewModele.
+        /// Save: rebuilds the Word table from the chosen columns and posts the layout to the
+        /// server. The document upload and the closing happen in AddCompleteNewModele.
         /// </summary>
         private void button1_Click(object sender, EventArgs e)
         {
@@ -1342,15 +1407,14 @@ namespace TalmeVel
                 if (this.checkBox1.CheckState == CheckState.Checked && listVarChoisitImbrique.Count > 0)
                 {
                     string grouprPSur = "id";
-                    // comboGB index 0 is "Aucun", so index N means column N. Example: the second
-                    // entry after "Aucun" gives "col2". An index from before a reorder is not
-                    // remapped.
+                    // "colN" is the chosen column's place among the displayed columns. comboGB is
+                    // not reordered by the up and down buttons, so its index is not that place.
                     VariableClassRecup var = (VariableClassRecup)this.comboGB.SelectedItem;
                     if (var != null)
                     {
                         if (!var.libelle.Equals("Aucun"))
                         {
-                            int index = this.comboGB.SelectedIndex;
+                            int index = listeVariableChoisit.FindIndex(v => v.code.Equals(var.code)) + 1;
                             grouprPSur = "col" + index;
                         }
                         else
@@ -1400,7 +1464,7 @@ namespace TalmeVel
                             verti = 1;
                         }
                         // Posts to the nested-table variant, which also carries
-                        // listeSignetImbrique, colImbrique (1-based comboBox4 index) and
+                        // listeSignetImbrique, colImbrique (1-based place of the chosen column) and
                         // orientationVertical.
                         classe.HttpHelper httphelperAdd = new classe.HttpHelper(new Uri(string.Format("{0}/updateLigneTableauModuleWordModeleImb.php", Globals.ThisAddIn.adresseRecupUpload)), "POST",
                         new KeyValuePair<String, String>("idModele", "" + idModeleF),
@@ -1411,7 +1475,7 @@ namespace TalmeVel
                         new KeyValuePair<String, String>("listSignet", "" + list),
                         new KeyValuePair<String, String>("listeSignetImbrique", listeElementTableauImb),
                         new KeyValuePair<String, String>("sousTotalSur", grouprPSur),
-                        new KeyValuePair<String, String>("colImbrique", "" + (comboBox4.SelectedIndex + 1)),
+                        new KeyValuePair<String, String>("colImbrique", "" + (listeVariableChoisit.FindIndex(v => v.code.Equals(grpSignet)) + 1)),
                         new KeyValuePair<String, String>("id", "" + idLigneVarib),
                         new KeyValuePair<String, String>("operationType", "" + ope),
                         new KeyValuePair<String, String>("operation", "" + listCol),
@@ -1436,7 +1500,7 @@ namespace TalmeVel
                     {
                         if (!var.libelle.Equals("Aucun"))
                         {
-                            int index = this.comboGB.SelectedIndex;
+                            int index = listeVariableChoisit.FindIndex(v => v.code.Equals(var.code)) + 1;
                             grouprPSur = "col" + index;
                         }
                         else
@@ -1489,9 +1553,6 @@ namespace TalmeVel
                         TalmeVel.classe.ExceptionHelper.displayMessageBox(ex);
                     }
                 }
-                // The dialog closes right after the request starts. AddCompleteNewModele runs
-                // later on a closed form.
-                Close();   
             }
         }
         /// <summary>
@@ -1506,8 +1567,13 @@ namespace TalmeVel
             }
             else
             {
-                envoiDoc(idModeleF);
-                this.Close();
+                // The reply comes on another thread: the save and the closing run on the window's
+                // thread, as in fenSuppTableau.
+                this.Invoke(new MethodInvoker(delegate
+                {
+                    envoiDoc(idModeleF);
+                    this.Close();
+                }));
                 MessageBox.Show("Le tableau a été mis à jour");
             }
         }
@@ -1515,9 +1581,9 @@ namespace TalmeVel
         /// Saves the active document under a fixed folder, then uploads a copy of it with a key
         /// built from idDoc.
         /// </summary>
-        private void envoiDoc(int idDoc)
+        internal static void envoiDoc(int idDoc)
         {
-            string filePath1 = @"C:\brabevia";
+            string filePath1 = Config.dossierLocal;
             // The folder is created on first use.
             if (!System.IO.Directory.Exists(filePath1))
             {
@@ -1601,6 +1667,9 @@ namespace TalmeVel
                 listVarChoisitImbrique.Remove(var);
                 listBox3.Invoke(new MethodInvoker(delegate
                     {
+                        // The list has lost an item: its binding position is brought back within
+                        // it, else binding it again selects a row that is no longer there.
+                        ((CurrencyManager)listBox3.BindingContext[listVarChoisitImbrique]).Refresh();
                         listBox3.DataSource = null;
                         listBox3.DataSource = listVarChoisitImbrique;
                         listBox3.DisplayMember = "libelleVariableComplet";

@@ -241,7 +241,7 @@ namespace TalmeVel
         /// </summary>
         private void envoiDoc(int idDoc)
         {
-            var folderPath = @"C:\brabevia";
+            var folderPath = Config.dossierLocal;
             if (!Directory.Exists(folderPath))
             {
                 DirectoryInfo di = Directory.CreateDirectory(folderPath);
@@ -379,9 +379,9 @@ namespace TalmeVel
                         {
                             rowt = 2;
                         }
-                        // The test is negated, so the table taken is the first one-column table
-                        // whose code cell does not contain the path.
-                        if (!tableauB.Cell(rowt, 1).Range.Text.Contains(textChemin.Text))
+                        // The table taken is the first one-column table whose code cell contains
+                        // the path.
+                        if (tableauB.Cell(rowt, 1).Range.Text.Contains(textChemin.Text))
                         {
                             doMainScript = true;
                             if (doMainScript)

@@ -49,7 +49,12 @@
 //   updateNvelleRegleSurModele.php: POST idModele, idChamp, id, idCondition, val1, couleur, isCouleur, isGras, isSouligne, isItalic, taille, police, libelleVariable -> OK | ERR
 //   updatePJModeleDown.php / updatePJModeleUp.php: POST idPJ, ordre, ordreAncien, idModele -> OK | ERR
 //   updatePJNvelleRegleSurModele.php: POST id, listepj, signetAlerte -> OK | ERR
-// Endpoints added for the missing windows (other partial files of this folder): none yet.
+// Endpoints added for the missing windows (other partial files of this folder):
+//   ajoutLigneTableauModuleWordModele.php (ServeurTableaux.cs): POST idModele, idTableau (table name), nbColonne,
+//       listSignet (codes ';'), [cheminScript] -> new table id | ERR; with cheminScript the table is built by that
+//       script (creer_par_script 1). Callers: fenAjoutTableau.button1_Click, fenScriptExterne.button1_Click
+//   getScriptExterne.php (ServeurTableaux.cs): -> id, libelle, description, lien, nom_script_systeme, isPHP, isWSDL,
+//       lienWSDL, methodeWSDL, id_table_externe (classe/Script). Caller: fenScriptExterne
 // An endpoint is a method "object <name>(Appel a)" of this class (name = the .php name without ".php"),
 // returning a string (XML or text), a byte[] (file) or null (404).
 using System;

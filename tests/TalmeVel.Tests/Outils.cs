@@ -26,6 +26,10 @@ namespace TalmeVel.Tests
 
         static Outils()
         {
+            // Under Mono, System.Web's first HttpUtility call with a query (the server stand-in's, or
+            // HttpHelper's) loads the encoder from the web configuration, which then replaces this
+            // domain's configuration: the add-in joined by a later test would read no company.
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
             ServeurModule.Demarrer(new Uri(ConfigurationManager.AppSettings["adresseServeur-1"]).Port);
             fermeur = new System.Threading.Timer(_ => FermerMessages(), null, 100, 100);
         }
