@@ -57,6 +57,11 @@
 //   getTypePJ.php: -> id, libelle (attachment types) ; caller fenPieceJointe
 //   updatePJArticleModele.php: POST idModele, mettrePJArticle (0|1), idTypePJ -> OK | ERR ; caller fenPieceJointe
 //   script/historique.php: cle -> cle, libelle (the seeded PHP script) | ERR ; caller fenApercuResultat
+//   ajoutLigneTableauModuleWordModele.php (ServeurTableaux.cs): POST idModele, idTableau (table name), nbColonne,
+//       listSignet (codes ';'), [cheminScript] -> new table id | ERR; with cheminScript the table is built by that
+//       script (creer_par_script 1). Callers: fenAjoutTableau.button1_Click, fenScriptExterne.button1_Click
+//   getScriptExterne.php (ServeurTableaux.cs): -> id, libelle, description, lien, nom_script_systeme, isPHP, isWSDL,
+//       lienWSDL, methodeWSDL, id_table_externe (classe/Script). Caller: fenScriptExterne
 // An endpoint is a method "object <name>(Appel a)" of this class (name = the .php path without ".php", '/' as '_'),
 // returning a string (XML or text), a byte[] (file) or null (404).
 using System;
