@@ -205,8 +205,24 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>The tables nested in this table's cells.</summary>
         public Tables Tables { get { return new Tables(lignes.SelectMany(r => r.cellules).SelectMany(c => c.TablesDirectes)); } }
         public Range Range { get { int i = parent.Blocs.IndexOf(this); return new Range(parent, i, i + 1); } }
-        public void Delete() { parent.Blocs.Remove(this); Modifie(); }
+        public void Delete() { Replacer(lignes.SelectMany(r => r.cellules), 0); parent.Blocs.Remove(this); Modifie(); }
         internal void Modifie() { Document d = parent == null ? null : parent.Document; if (d != null) d.Version++; }
+
+        /// <summary>An insertion point inside cells about to go moves out of them, as in Word: to
+        /// this table's index plus decalage in its container.</summary>
+        internal void Replacer(IEnumerable<Cell> enlevees, int decalage)
+        {
+            Document d = parent == null ? null : parent.Document;
+            if (d == null) return;
+            Selection s = d.ActiveWindow.Selection;
+            for (Cell c = s.Range.conteneur as Cell; c != null; c = c.row.table.parent as Cell)
+                if (enlevees.Contains(c))
+                {
+                    int i = parent.Blocs.IndexOf(this) + decalage;
+                    s.Choisir(new Range(parent, i, i));
+                    return;
+                }
+        }
     }
 
     public class Rows : IEnumerable
@@ -284,7 +300,7 @@ namespace Microsoft.Office.Interop.Word
         internal Column(Table table, int index) { this.table = table; Index = index; }
         internal IEnumerable<Cell> Cellules { get { return table.lignes.Select(r => r.cellules[Index - 1]); } }
         public Cells Cells { get { return new Cells(Cellules); } }
-        public void Delete() { foreach (Row r in table.lignes) r.cellules.RemoveAt(Index - 1); table.Modifie(); }
+        public void Delete() { table.Replacer(Cellules.ToList(), 1); foreach (Row r in table.lignes) r.cellules.RemoveAt(Index - 1); table.Modifie(); }
         public void Select()
         {
             Cell premiere = Cellules.First();

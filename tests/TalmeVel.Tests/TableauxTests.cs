@@ -63,11 +63,6 @@ namespace TalmeVel.Tests
             return XDocument.Parse(new WebClient().DownloadString(Globals.ThisAddIn.adresseRecupUpload + "/" + requete));
         }
 
-        private static string[] Colonnes(Ribbon1 ruban, string nomTab)
-        {
-            return Serveur("recupColonneTableau.php?idModele=" + ruban.idModele + "&nomTab=" + nomTab).Descendants("code").Select(x => x.Value).ToArray();
-        }
-
         /// <summary>Adds, through the ribbon, a table of these fields of "Lignes de facture".</summary>
         private static fenAjoutTableau Ajouter(Ribbon1 ruban, params string[] codes)
         {
@@ -97,7 +92,7 @@ namespace TalmeVel.Tests
             Word.Table t = word.ActiveDocument.Tables[1];
             Assert.Equal(new[] { "LIGNE_DESIGNATION", "LIGNE_MONTANT", "LIGNE_QUANTITE" }, Cellules(t, 2));
             Assert.Equal("Désignation - Lignes de facture", Cellules(t, 1)[0]);
-            Assert.Equal(new[] { "LIGNE_DESIGNATION", "LIGNE_MONTANT", "LIGNE_QUANTITE" }, Colonnes(ruban, "Tableau1"));
+            Assert.Equal(new[] { "LIGNE_DESIGNATION", "LIGNE_MONTANT", "LIGNE_QUANTITE" }, Serveur("recupColonneTableau.php?idModele=" + ruban.idModele + "&nomTab=Tableau1").Descendants("code").Select(x => x.Value));
             Outils.Attendre(() => Outils.Messages.Contains("Le tableau a été ajouté"), "le message");
             string doc = null;
             Outils.Attendre(() => { try { doc = new WebClient().DownloadString(Globals.ThisAddIn.adresseRecupUpload + "/modele/" + ruban.idModele + "_brabevia.doc"); return true; } catch (WebException e) { e.Response.Close(); return false; } }, "le document envoyé");
