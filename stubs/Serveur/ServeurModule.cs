@@ -60,11 +60,18 @@
 //   getVariableAlerte.php (ServeurAlertes.cs): idModele, idVariable -> id, libelleAlerte, descriptionAlerte, idModele,
 //       idVariable, typeInfo, idTypeInfo, code_modele (classe/VariableAlerte). Caller: fenConditionAlphanum.getAlerte
 //   updateScriptSurCondition.php (ServeurAlertes.cs): POST id (alert), idScript -> OK | ERR. Caller: fenScriptExterneSurCondition.button1_Click
+//   ajoutDupplicationModele.php (ServeurDupplication.cs): POST idModele, nomModele, idType -> id of the copy | ERR;
+//       copies the template's record, stored document, field and table links; caller fenDupplicationModele.button1_Click
 //   ServeurPiecesJointes.cs:
 //   deletePJModele.php: POST idPJ -> OK | ERR (the later attachments of its list move up) ; caller fenSupprimePJ
 //   getTypePJ.php: -> id, libelle (attachment types) ; caller fenPieceJointe
 //   updatePJArticleModele.php: POST idModele, mettrePJArticle (0|1), idTypePJ -> OK | ERR ; caller fenPieceJointe
 //   script/historique.php: cle -> cle, libelle (the seeded PHP script) | ERR ; caller fenApercuResultat
+//   ajoutLigneTableauModuleWordModele.php (ServeurTableaux.cs): POST idModele, idTableau (table name), nbColonne,
+//       listSignet (codes ';'), [cheminScript] -> new table id | ERR; with cheminScript the table is built by that
+//       script (creer_par_script 1). Callers: fenAjoutTableau.button1_Click, fenScriptExterne.button1_Click
+//   getScriptExterne.php (ServeurTableaux.cs): -> id, libelle, description, lien, nom_script_systeme, isPHP, isWSDL,
+//       lienWSDL, methodeWSDL, id_table_externe (classe/Script). Callers: fenScriptExterne, fenScriptExterneSurCondition
 // An endpoint is a method "object <name>(Appel a)" of this class (name = the .php path without ".php", '/' as '_'),
 // returning a string (XML or text), a byte[] (file) or null (404).
 using System;
@@ -136,6 +143,10 @@ namespace TalmeVel.Serveur
         ServeurModule(int port, string fichierDonnees)
         {
             Port = port;
+            // Under Mono, HttpUtility's default encoder reads the web configuration, which replaces the
+            // process's configuration system: an add-in run in the same process (the tests) would lose
+            // its App.config. The plain encoder reads nothing.
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
             if (File.Exists(fichierDonnees))
                 foreach (var e in XDocument.Load(fichierDonnees).Root.Elements())
                 {

@@ -43,12 +43,13 @@ namespace TalmeVel.Tests
             Outils.Attendre(() => Outils.Champ<List<VariableClass>>(r, "listAllVariable").Count > 0, "les variables");
             ruban.tbCreer.Cliquer();
             Outils.Attendre(() => r.idModele > 0, "le modèle");
+            // Template 1 of the seed data already has alert labels.
+            if (r.idModele == 1) { ruban.tbCreer.Cliquer(); Outils.Attendre(() => r.idModele > 1, "un autre modèle"); }
             ruban.dDTypedebase.Choisir(1);
-            foreach (string signet in new[] { "NOM_CLIENT_1", "VILLE_CLIENT_1" })
-            {
-                object plage = word.ActiveWindow.Selection.Range;
-                word.ActiveDocument.Bookmarks.Add(signet, ref plage);
-            }
+            ruban.dDFamille.Choisir(1);
+            Outils.Attendre(() => r.dDVariables.Items.Count == 3, "les variables du client");
+            ruban.dDVariables.Choisir(1);
+            ruban.dDVariables.Choisir(2);
             ruban.tbAlerteur.Cliquer();
             fenConditionAlphanum f = Fenetre<fenConditionAlphanum>();
             Outils.Attendre(() => Ctrl<ComboBox>(f, "comboVariable").Items.Count == 2, "les variables placées");
@@ -154,6 +155,9 @@ namespace TalmeVel.Tests
             alertes.Close();
             Assert.Contains("Alerteur", ruban.dDFamille.Items.Select(i => i.Label));
             Assert.Contains("texte_vip", ruban.dDVariables.Items.Select(i => i.Label));
+            ruban.dDFamille.Choisir(ruban.dDFamille.Items.ToList().FindIndex(i => i.Label == "Alerteur"));
+            ruban.dDVariables.Choisir(ruban.dDVariables.Items.ToList().FindIndex(i => i.Label == "texte_vip"));
+            Assert.True(word.ActiveDocument.Bookmarks.Exists("texte_vip_1"));
         }
 
         /// <summary>The file dialog is modal: the file is set in the box as buttonParcourir_Click sets it.</summary>
@@ -183,7 +187,7 @@ namespace TalmeVel.Tests
             fenPlacerCondition p = Condition(out alertes);
             Ctrl<Button>(p, "button5").PerformClick();
             fenScriptExterneSurCondition f = Fenetre<fenScriptExterneSurCondition>();
-            Outils.Attendre(() => Ctrl<ComboBox>(f, "comboScript").Items.Count == 2, "les scripts");
+            Outils.Attendre(() => Ctrl<ComboBox>(f, "comboScript").Items.Count >= 2, "les scripts");
             Ctrl<ComboBox>(f, "comboScript").SelectedIndex = 1;
             Ctrl<Button>(f, "button1").PerformClick();
             Outils.Attendre(() => f.IsDisposed, "l'enregistrement");
