@@ -26,6 +26,8 @@ namespace TalmeVel.Tests
 
         static Outils()
         {
+            // Mono's file dialog opens in the desktop folder and refuses a choice while it is missing.
+            System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             ServeurModule.Demarrer(new Uri(ConfigurationManager.AppSettings["adresseServeur-1"]).Port);
             fermeur = new System.Threading.Timer(_ => FermerMessages(), null, 100, 100);
         }

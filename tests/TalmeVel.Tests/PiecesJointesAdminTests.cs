@@ -48,11 +48,13 @@ namespace TalmeVel.Tests
         internal static void ChoisirFichier(Button bouton, string chemin)
         {
             var minuterie = new Timer { Interval = 50 };
+            int essais = 0;
             minuterie.Tick += (s, e) =>
             {
-                Form d = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
+                // Clicked again while the dialog stays open; after 5 s it is closed, so that the test fails rather than hangs.
+                Form d = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible);
                 if (d == null) return;
-                minuterie.Stop();
+                if (++essais > 100) { d.Close(); return; }
                 object dialogue = Outils.Champ<object>(d, "owner");
                 Func<string, object> champ = n => typeof(FileDialog).GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialogue);
                 ((ComboBox)champ("fileNameComboBox")).Text = chemin;
