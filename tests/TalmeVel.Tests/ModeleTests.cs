@@ -160,8 +160,13 @@ namespace TalmeVel.Tests
             var combo = (ComboBox)fen.Controls["comboType"];
             combo.SelectedItem = combo.Items.Cast<TypeChampDV>().Single(t => t.libelle == type);
             Outils.Attendre(() => liste.Items.Cast<Modele>().Any(x => x.libelleModelle == nom), "le modèle dans la liste");
-            liste.SelectedItem = liste.Items.Cast<Modele>().Single(x => x.libelleModelle == nom);
-            Assert.Equal(nom, fen.Controls["textIntitule"].Text);
+            // A late reply of the list may refill it under the selection: the template is chosen again until its name shows.
+            Outils.Attendre(() =>
+            {
+                liste.SelectedIndex = -1;
+                liste.SelectedItem = liste.Items.Cast<Modele>().Single(x => x.libelleModelle == nom);
+                return fen.Controls["textIntitule"].Text == nom;
+            }, "le nom du modèle choisi");
             ((Button)fen.Controls["button1"]).PerformClick();
             Assert.True(fen.IsDisposed);
         }
