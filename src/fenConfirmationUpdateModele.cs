@@ -34,10 +34,9 @@ namespace TalmeVel
             listIdTableauSaveF = listIdTableauSave;
             textNomModel.Text = Globals.ThisAddIn.nomModele;
             id_section = id_sec;
-            // The reply may come before the caller shows the window: the handle is created first so
-            // that its Invoke finds the window.
-            CreateHandle();
-            getTypeModeleDoc();
+            // The request starts once the window is shown, so that the reply's Invoke reaches its controls
+            // (Mono runs Invoke on the calling thread for a control with no handle, and during Show).
+            Shown += (s, e) => getTypeModeleDoc();
         }
 
         /// <summary>

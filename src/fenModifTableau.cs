@@ -75,10 +75,6 @@ namespace TalmeVel
             this.id_SectionTab = idSec;
             // The nested-table option is offered only when no section id is given (idSec <= 0).
             this.checkBox1.Visible = this.id_SectionTab <= 0;
-            // The handlers fill the controls through Invoke, which needs the window's handle: it is
-            // made before the requests start, since a reply can come before the window is shown.
-            this.CreateHandle();
-            getTypeVariableTableau();
             listeOperation.Add("Min");
             listeOperation.Add("Max");
             listeOperation.Add("Moyenne");
@@ -89,12 +85,18 @@ namespace TalmeVel
             {
                 comboOperation.Items.Add(txt);
             }
-            // The table list is requested after the table types. helper_DownloadCompleteFamille
-            // looks up the type in comboTypeTableau.Items, so it finds nothing if the types have
-            // not arrived yet.
-            getGroupeTableauOption();
-            getTableau();
-            getListeChampsImbrique();
+            // The requests start once the window is shown, so that the replies' Invoke reaches its controls
+            // (Mono runs Invoke on the calling thread for a control with no handle, and during Show).
+            Shown += (s, e) =>
+            {
+                getTypeVariableTableau();
+                // The table list is requested after the table types. helper_DownloadCompleteFamille
+                // looks up the type in comboTypeTableau.Items, so it finds nothing if the types have
+                // not arrived yet.
+                getGroupeTableauOption();
+                getTableau();
+                getListeChampsImbrique();
+            };
         }
        private void getTypeVariableTableau()
         {

@@ -24,10 +24,9 @@ namespace TalmeVel
         public fenOuvrirModele(Ribbon1 rb)
         {
             InitializeComponent();
-            // The reply may come before the caller shows the window: the handle is created first so
-            // that its Invoke finds the window.
-            CreateHandle();
-            getTypeModele();
+            // The request starts once the window is shown, so that the reply's Invoke reaches its controls
+            // (Mono runs Invoke on the calling thread for a control with no handle, and during Show).
+            Shown += (s, e) => getTypeModele();
             this.rb1 = rb;
         }
 
@@ -48,8 +47,7 @@ namespace TalmeVel
         }
 
         /// <summary>
-        /// Asks the server for the template types asynchronously. The constructor calls this before
-        /// rb1 is assigned, so the reply handlers must not rely on rb1.
+        /// Asks the server for the template types asynchronously, when the window is shown.
         /// </summary>
         private void getTypeModele()
         {

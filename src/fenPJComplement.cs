@@ -45,9 +45,9 @@ namespace TalmeVel
 			InitializeComponent();
 			varF = var;
 			idModeleF = idModele;
-			// The reply may come before the opener shows the window: its handle must exist for Invoke.
-			CreateHandle();
-			getPieceJointe(idModele, varF.id);
+			// The request starts once the window is shown, so that the reply's Invoke reaches its controls
+			// (Mono runs Invoke on the calling thread for a control with no handle, and during Show).
+			Shown += (s, e) => getPieceJointe(idModele, varF.id);
 		}
 
 		private void getPieceJointe(int idModele, string variable_alerte_id)

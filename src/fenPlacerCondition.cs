@@ -35,7 +35,8 @@ namespace TalmeVel
             // The form is populated asynchronously. getCondition fills the combo box, and its
             // completion handler then loads any rule already saved for this variable. The labels
             // and fields stay empty until both responses arrive.
-            getCondition(variable.idTypeInfo);
+            // The request starts once the window is shown, so that its replies can be marshalled to it.
+            Shown += (s, e) => getCondition(variable.idTypeInfo);
             // When isExterieur is greater than zero, the font dialog cannot be opened, so the
             // style can only come from a rule already saved on the server.
             if(isExterieur > 0)
@@ -67,6 +68,8 @@ namespace TalmeVel
         {
             try
             {
+                // The reply comes on the download's thread: the controls are filled on the window's.
+                if (InvokeRequired) { Invoke(new DownloadStringCompletedEventHandler(helper_DownloadCompleteModelConditionAssociation), sender, e); return; }
                 string response = e.Result;
                 XDocument xdoc = XDocument.Parse(response);
                 var data = from dat in xdoc.Descendants("DATA")
@@ -171,6 +174,8 @@ namespace TalmeVel
         {
             try
             {
+                // The reply comes on the download's thread: the controls are filled on the window's.
+                if (InvokeRequired) { Invoke(new DownloadStringCompletedEventHandler(helper_DownloadCompleteCOndition), sender, e); return; }
                 string response = e.Result;
                 XDocument xdoc = XDocument.Parse(response);
                 var data = from dat in xdoc.Descendants("DATA")
