@@ -49,9 +49,9 @@ namespace TalmeVel
         }
 
         /// <summary>
-        /// The list is requested once the window has its handle, which the reply's Invoke needs.
+        /// The list is requested once the window is shown, so that the reply's Invoke reaches it.
         /// </summary>
-        private void fenAjoutTableau_Load(object sender, EventArgs e)
+        private void fenAjoutTableau_Shown(object sender, EventArgs e)
         {
             getTypeVariableTableau();
         }
@@ -389,7 +389,7 @@ namespace TalmeVel
             base.Controls.Add(this.label1);
             base.FormBorderStyle = FormBorderStyle.FixedDialog;
             base.Name = "fenAjoutTableau";
-            base.Load += new EventHandler(this.fenAjoutTableau_Load);
+            base.Shown += new EventHandler(this.fenAjoutTableau_Shown);
             base.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Ajouter un tableau";
             this.groupBox1.ResumeLayout(false);

@@ -34,9 +34,9 @@ namespace TalmeVel
         }
 
         /// <summary>
-        /// The script is called once the window exists, so that its answer can be shown.
+        /// The script is called once the window is shown, so that its answer can be shown.
         /// </summary>
-        private void fenApercuResultat_Load(object sender, EventArgs e)
+        private void fenApercuResultat_Shown(object sender, EventArgs e)
         {
             WebClientHelperConfig wCH = new WebClientHelperConfig(lienF + (lienF.Contains("?") ? "&" : "?") + "cle=" + cleF);
             wCH.DownloadComplete += helper_DownloadCompleteResultat;
@@ -100,7 +100,7 @@ namespace TalmeVel
             this.Name = "fenApercuResultat";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Aperçu du résultat";
-            this.Load += new EventHandler(this.fenApercuResultat_Load);
+            this.Shown += new EventHandler(this.fenApercuResultat_Shown);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -44,10 +44,10 @@ namespace TalmeVel
         }
 
         /// <summary>
-        /// The variables are bound once the window exists, so the reply of getAlerte can be
+        /// The variables are bound once the window is shown, so the reply of getAlerte can be
         /// marshalled to it.
         /// </summary>
-        private void fenConditionAlphanum_Load(object sender, EventArgs e)
+        private void fenConditionAlphanum_Shown(object sender, EventArgs e)
         {
             comboVariable.DataSource = listVariable;
             comboVariable.DisplayMember = "libelleVariableComplet";
@@ -284,7 +284,7 @@ namespace TalmeVel
             this.Name = "fenConditionAlphanum";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Gestion des alertes";
-            this.Load += new EventHandler(this.fenConditionAlphanum_Load);
+            this.Shown += new EventHandler(this.fenConditionAlphanum_Shown);
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
             this.ResumeLayout(false);

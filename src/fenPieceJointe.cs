@@ -50,9 +50,9 @@ namespace TalmeVel
         }
 
         /// <summary>
-        /// The types are asked for once the window exists, so that the list can be filled.
+        /// The types are asked for once the window is shown, so that the list can be filled.
         /// </summary>
-        private void fenPieceJointe_Load(object sender, EventArgs e)
+        private void fenPieceJointe_Shown(object sender, EventArgs e)
         {
             try
             {
@@ -240,7 +240,7 @@ namespace TalmeVel
             this.Name = "fenPieceJointe";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Pièces jointes du modèle";
-            this.Load += new EventHandler(this.fenPieceJointe_Load);
+            this.Shown += new EventHandler(this.fenPieceJointe_Shown);
             this.groupPJModele.ResumeLayout(false);
             this.groupPJArticle.ResumeLayout(false);
             this.groupPJArticle.PerformLayout();

@@ -36,9 +36,9 @@ namespace TalmeVel
         }
 
         /// <summary>
-        /// The list is requested once the window has its handle, which the reply's Invoke needs.
+        /// The list is requested once the window is shown, so that the reply's Invoke reaches it.
         /// </summary>
-        private void fenScriptExterne_Load(object sender, EventArgs e)
+        private void fenScriptExterne_Shown(object sender, EventArgs e)
         {
             getScript();
         }
@@ -222,7 +222,7 @@ namespace TalmeVel
             base.Controls.Add(this.label1);
             base.FormBorderStyle = FormBorderStyle.FixedDialog;
             base.Name = "fenScriptExterne";
-            base.Load += new EventHandler(this.fenScriptExterne_Load);
+            base.Shown += new EventHandler(this.fenScriptExterne_Shown);
             base.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Tableau par script";
             base.ResumeLayout(false);

@@ -33,7 +33,7 @@ namespace TalmeVel
             label1.Text = "Alerte : " + varF.libelleAlerte;
         }
 
-        private void fenScriptExterneSurCondition_Load(object sender, EventArgs e)
+        private void fenScriptExterneSurCondition_Shown(object sender, EventArgs e)
         {
             try
             {
@@ -197,7 +197,7 @@ namespace TalmeVel
             this.Name = "fenScriptExterneSurCondition";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Script externe sur condition";
-            this.Load += new EventHandler(this.fenScriptExterneSurCondition_Load);
+            this.Shown += new EventHandler(this.fenScriptExterneSurCondition_Shown);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
