@@ -1785,6 +1785,7 @@ namespace TalmeVel
                 varRecup.id = var.idVariable;
                 varRecup.code = var.libelleVariable;
                 varRecup.libelle = var.libelleVariableComplet;
+                varRecup.typeInfo = var.libelleTypeInfo.Equals("Numerique") ? "Numerique" : "AlphaNumerique";
                 listeVariableChoisit.Add(varRecup);
                 
                 listBox1.Invoke(new MethodInvoker(delegate

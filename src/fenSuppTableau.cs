@@ -195,10 +195,10 @@ namespace TalmeVel
             // document.
             if (tableRecup != null)
             {
-                tableRecup.Delete();
                 TableauClass tabSelect = (TableauClass)comboTableau.SelectedItem;
                 if (tabSelect != null)
                 {
+                    tableRecup.Delete();
                     try
                     {
                         HttpHelper helper = new HttpHelper(new Uri(string.Format("{0}" + "/deleteTableau.php", Globals.ThisAddIn.adresseRecupUpload)),

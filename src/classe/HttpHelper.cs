@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Web;
+using System.Windows.Forms;
 
 namespace TalmeVel.classe
 {
@@ -50,7 +51,7 @@ namespace TalmeVel.classe
             }
             catch (Exception ex)
             {
-                ExceptionHelper.displayMessageBox(ex, "Erreur de connexion au serveur.");
+                MessageBox.Show("Erreur de connexion au serveur.");
             }
         }
 
@@ -68,7 +69,7 @@ namespace TalmeVel.classe
             }
             catch (Exception ex)
             {
-                ExceptionHelper.displayMessageBox(ex, "Erreur de connexion au serveur.");
+                MessageBox.Show("Erreur de connexion au serveur.");
                 return;
             }
             if (ResponseComplete != null)

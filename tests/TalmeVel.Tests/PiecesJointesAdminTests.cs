@@ -132,6 +132,27 @@ namespace TalmeVel.Tests
         }
 
         [Fact]
+        public void Un_envoi_sans_serveur_montre_l_erreur_de_connexion_qui_se_ferme()
+        {
+            Word.Application word;
+            Ribbon1 ruban = Outils.Demarrer(out word);
+            fenPieceJointe fen = OuvrirPJ(ruban);
+            string adresse = Globals.ThisAddIn.adresseRecupUpload;
+            Globals.ThisAddIn.adresseRecupUpload = "http://localhost:1";
+            try
+            {
+                C<Button>(fen, "buttonEnregistrer").PerformClick();
+                Outils.Attendre(() => Outils.Messages.Contains("Erreur de connexion au serveur."), "l'erreur de connexion");
+                Outils.Attendre(() => !Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm"), "l'erreur fermée");
+            }
+            finally
+            {
+                Globals.ThisAddIn.adresseRecupUpload = adresse;
+            }
+            fen.Close();
+        }
+
+        [Fact]
         public void L_administration_ajoute_un_script_PHP_et_un_script_WSDL()
         {
             Word.Application word;

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using TalmeVel.classe;
+using TalmeVel.Serveur;
 using Xunit;
 using Word = Microsoft.Office.Interop.Word;
 
@@ -169,6 +172,46 @@ namespace TalmeVel.Tests
             Outils.Attendre(() => Outils.Messages.Contains("Le tableau a été supprimé"), "le message");
             Assert.Equal(0, word.ActiveDocument.Tables.Count);
             Assert.Empty(Serveur("recupTableau.php?idModele=" + ruban.idModele).Descendants("DATA"));
+        }
+
+        /// <summary>Nothing is deleted, in the document or on the server, until a table is chosen.</summary>
+        [Fact]
+        public void Supprimer_sans_tableau_choisi_laisse_le_document_et_le_serveur()
+        {
+            Word.Application word;
+            Ribbon1 ruban = Modele(out word);
+            Enregistrer(Ajouter(ruban, "LIGNE_DESIGNATION", "LIGNE_PRIX"));
+            ruban.tbSupprimer.Cliquer();
+            fenSuppTableau f = Fenetre<fenSuppTableau>();
+            Outils.Attendre(() => Outils.Champ<ComboBox>(f, "comboTableau").Items.Count == 1 && Outils.Champ<Word.Table>(f, "tableRecup") != null, "la liste");
+            Outils.Champ<Button>(f, "button1").PerformClick();
+
+            Assert.Equal(1, word.ActiveDocument.Tables.Count);
+            Assert.Equal("Tableau1", Serveur("recupTableau.php?idModele=" + ruban.idModele).Descendants("nom_tableau").Single().Value);
+            f.Close();
+        }
+
+        /// <summary>An option column is saved with its info type: a numeric option is posted among the numeric columns.</summary>
+        [Fact]
+        public void Une_colonne_option_s_ajoute_au_tableau_et_compte_parmi_les_colonnes_numeriques()
+        {
+            Word.Application word;
+            Ribbon1 ruban = Modele(out word);
+            Enregistrer(Ajouter(ruban, "LIGNE_DESIGNATION", "LIGNE_PRIX"));
+            fenModifTableau m = Modifier(ruban);
+            Choisir(m, "comboOption", "Remise");
+            Choisir(m, "comboGB", "Désignation");
+            Choisir(m, "comboOperation", "Somme");
+            Enregistrer(m);
+            Outils.Attendre(() => Outils.Messages.Contains("Le tableau a été mis à jour"), "le message");
+
+            Word.Table t = word.ActiveDocument.Tables[1];
+            Assert.Equal(new[] { "LIGNE_DESIGNATION", "LIGNE_PRIX", "OPT_REMISE" }, Cellules(t, 2));
+            Assert.Equal("Remise - Options", Cellules(t, 1)[2]);
+            Assert.Equal(new[] { "LIGNE_DESIGNATION", "LIGNE_PRIX", "OPT_REMISE" }, Serveur("recupColonneTableau.php?idModele=" + ruban.idModele + "&nomTab=Tableau1").Descendants("code").Select(x => x.Value));
+            var serveur = ServeurModule.Demarrer(new Uri(ConfigurationManager.AppSettings["adresseServeur-1"]).Port);
+            var tableaux = (List<Rec>)typeof(ServeurModule).GetMethod("T", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(serveur, new object[] { "tableau" });
+            Assert.Equal("col2;col3", tableaux.Single(x => x["idModele"] == "" + ruban.idModele)["operation"]);
         }
 
         /// <summary>The script table is found by its path, not taken for another one-column table.</summary>
