@@ -205,7 +205,16 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>The tables nested in this table's cells.</summary>
         public Tables Tables { get { return new Tables(lignes.SelectMany(r => r.cellules).SelectMany(c => c.TablesDirectes)); } }
         public Range Range { get { int i = parent.Blocs.IndexOf(this); return new Range(parent, i, i + 1); } }
-        public void Delete() { Replacer(lignes.SelectMany(r => r.cellules), 0); parent.Blocs.Remove(this); Modifie(); }
+        /// <summary>Removes the table; an insertion point after it in the same container moves back with the text, as in Word.</summary>
+        public void Delete()
+        {
+            Replacer(lignes.SelectMany(r => r.cellules), 0);
+            int i = parent.Blocs.IndexOf(this);
+            parent.Blocs.Remove(this);
+            Selection s = parent.Document == null ? null : parent.Document.ActiveWindow.Selection;
+            if (s != null && s.Range.conteneur == parent && s.Range.debut > i) s.Choisir(new Range(parent, s.Range.debut - 1, s.Range.fin - 1));
+            Modifie();
+        }
         internal void Modifie() { Document d = parent == null ? null : parent.Document; if (d != null) d.Version++; }
 
         /// <summary>An insertion point inside cells about to go moves out of them, as in Word: to
