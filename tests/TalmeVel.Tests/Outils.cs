@@ -23,12 +23,13 @@ namespace TalmeVel.Tests
         public static readonly List<string> Messages = new List<string>();
         private static readonly HashSet<Form> vus = new HashSet<Form>();
         private static readonly System.Threading.Timer fermeur;
+        private static readonly ServeurModule serveur;
 
         static Outils()
         {
             // Mono's file dialog opens in the desktop folder and refuses a choice while it is missing.
             System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
-            ServeurModule.Demarrer(new Uri(ConfigurationManager.AppSettings["adresseServeur-1"]).Port);
+            serveur = ServeurModule.Demarrer(new Uri(ConfigurationManager.AppSettings["adresseServeur-1"]).Port);
             fermeur = new System.Threading.Timer(_ => FermerMessages(), null, 100, 100);
         }
 
@@ -40,6 +41,12 @@ namespace TalmeVel.Tests
             Ribbon1 ruban = (Ribbon1)Hote.Hote.Joindre(out word);
             Attendre(() => ruban.dDTypedebase.Items.Count > 1, "les types de base");
             return ruban;
+        }
+
+        /// <summary>The rows of a table of the server stand-in, for what the add-in posts and no endpoint gives back.</summary>
+        public static List<Rec> Donnees(string table)
+        {
+            return (List<Rec>)typeof(ServeurModule).GetMethod("T", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(serveur, new object[] { table });
         }
 
         public static void Attendre(Func<bool> condition, string quoi)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -63,12 +62,6 @@ namespace TalmeVel.Tests
             minuterie.Start();
             bouton.PerformClick();
             minuterie.Dispose();
-        }
-
-        private static List<Rec> Scripts()
-        {
-            var serveur = ServeurModule.Demarrer(new Uri(ConfigurationManager.AppSettings["adresseServeur-1"]).Port);
-            return (List<Rec>)typeof(ServeurModule).GetMethod("T", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(serveur, new object[] { "script" });
         }
 
         [Fact]
@@ -180,7 +173,7 @@ namespace TalmeVel.Tests
 
             Func<string, string> champs = lib =>
             {
-                Rec s = Scripts().Last(r => r["libelle"] == lib);
+                Rec s = Outils.Donnees("script").Last(r => r["libelle"] == lib);
                 return string.Join("|", new[] { "lien", "isPHP", "isWSDL", "lienWSDL", "methodeWSDL" }.Select(k => s[k]));
             };
             Assert.Equal("http://exemple.test/releve.php|1|0||", champs("Relevé PHP"));
@@ -193,7 +186,7 @@ namespace TalmeVel.Tests
         {
             Word.Application word;
             Outils.Demarrer(out word);
-            int avant = Scripts().Count;
+            int avant = Outils.Donnees("script").Count;
             fenAdminAjoutScript fen = new fenAdminAjoutScript();
             fen.Show();
             C<TextBox>(fen, "textLienPHP").Text = "http://exemple.test/sans-libelle.php";
@@ -209,7 +202,7 @@ namespace TalmeVel.Tests
                 "Veuillez renseigner le nom de la méthode utilisée" }, Outils.Messages);
             Assert.False(fen.IsDisposed);
             Assert.False(Application.OpenForms.OfType<fenApercuResultat>().Any());
-            Assert.Equal(avant, Scripts().Count);
+            Assert.Equal(avant, Outils.Donnees("script").Count);
             fen.Close();
         }
 

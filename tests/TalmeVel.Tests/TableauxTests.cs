@@ -1,13 +1,10 @@
 using System;
-using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using TalmeVel.classe;
-using TalmeVel.Serveur;
 using Xunit;
 using Word = Microsoft.Office.Interop.Word;
 
@@ -209,9 +206,7 @@ namespace TalmeVel.Tests
             Assert.Equal(new[] { "LIGNE_DESIGNATION", "LIGNE_PRIX", "OPT_REMISE" }, Cellules(t, 2));
             Assert.Equal("Remise - Options", Cellules(t, 1)[2]);
             Assert.Equal(new[] { "LIGNE_DESIGNATION", "LIGNE_PRIX", "OPT_REMISE" }, Serveur("recupColonneTableau.php?idModele=" + ruban.idModele + "&nomTab=Tableau1").Descendants("code").Select(x => x.Value));
-            var serveur = ServeurModule.Demarrer(new Uri(ConfigurationManager.AppSettings["adresseServeur-1"]).Port);
-            var tableaux = (List<Rec>)typeof(ServeurModule).GetMethod("T", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(serveur, new object[] { "tableau" });
-            Assert.Equal("col2;col3", tableaux.Single(x => x["idModele"] == "" + ruban.idModele)["operation"]);
+            Assert.Equal("col2;col3", Outils.Donnees("tableau").Single(x => x["idModele"] == "" + ruban.idModele)["operation"]);
         }
 
         /// <summary>The script table is found by its path, not taken for another one-column table.</summary>
