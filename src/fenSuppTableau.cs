@@ -356,12 +356,12 @@ namespace TalmeVel
                 {
                     groupBox2.Visible = false;
                     groupBox1.Visible = true;
+                    // When several DATA rows come back, the last row's path is the one kept.
+                    foreach (VariableClassRecup varVariable in MoviesVariableDeModeleModele)
+                    {
+                        textChemin.Text = varVariable.libelle;
+                    }
                 }));
-                // When several DATA rows come back, the last row's path is the one kept.
-                foreach (VariableClassRecup varVariable in MoviesVariableDeModeleModele)
-                {
-                    textChemin.Text = varVariable.libelle;
-                }
                 tableRecup = null;
                 bool doMainScript = false;
                 foreach (Microsoft.Office.Interop.Word.Table tableauB in Globals.ThisAddIn.Application.ActiveDocument.Tables)
