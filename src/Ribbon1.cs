@@ -185,8 +185,8 @@ namespace TalmeVel
                         // A missing or non-numeric mettrePJArticle throws here. It is reported,
                         // and the attachment settings are left unchanged.
                         int valueSignet = Int32.Parse(t.recup);
-                        // The attachment flag and its type are stored only when the value is above
-                        // 0. A value of 0 keeps the previous settings.
+                        // A value above 0 sets the attachment flag and its type; a value of 0
+                        // clears both, so a template does not keep the previous template's.
                         if (valueSignet > 0)
                         {
                             try
@@ -206,6 +206,11 @@ namespace TalmeVel
                                 ExceptionHelper.displayMessageBox(errw);
                             }
                             
+                        }
+                        else
+                        {
+                            Globals.ThisAddIn.mettrePJArticle = 0;
+                            Globals.ThisAddIn.idTypePJARticle = 0;
                         }
                     }
                     catch (Exception errw)
@@ -269,8 +274,8 @@ namespace TalmeVel
                     String libelleSection = "";
                     for (int i = 0; i < dDFamille.Items.Count; i++)
                     {
-                        // Every call to idFamilleParTypeBdd issues its own request and waits 500
-                        // ms. Scanning n families therefore costs at least n × 500 ms.
+                        // Every call to idFamilleParTypeBdd issues its own request and waits for
+                        // its answer.
                         if (idFamilleParTypeBdd(dDFamille.Items[i].Label, dDTypedebase.SelectedItem.Label) == id_section1)
                         {
                             libelleSection = dDFamille.Items[i].Label;
@@ -679,17 +684,13 @@ namespace TalmeVel
             
         }
         /// <summary>
-        /// Fetches the families of a data-source type, waits 500 ms, then reads listeFamille as
-        /// filled by the getFamille callback.
+        /// Fetches the families of a data-source type into listeFamille, waiting for the answer,
+        /// then looks the label up there.
         /// </summary>
         private int idFamilleParTypeBdd(String libelleFamille, String libelleBdd)
         {
-            WebClientHelper helper1 = new WebClientHelper(string.Format("{0}/getFamilleVariable.php?idType=" + idTypeBdd(libelleBdd)+ "&isDordalin="+isDordalinDynamique, Globals.ThisAddIn.adresseRecupUpload));
-            helper1.DownloadComplete += new DownloadStringCompletedEventHandler(getFamille);
-            helper1.Execute();
-            System.Threading.Thread.Sleep(500);
-            // If the callback has not run yet, listeFamille holds the previous response, or is
-            // still null.
+            WebClient client = new WebClient();
+            listeFamille = XDocument.Parse(client.DownloadString(string.Format("{0}/getFamilleVariable.php?idType=" + idTypeBdd(libelleBdd)+ "&isDordalin="+isDordalinDynamique, Globals.ThisAddIn.adresseRecupUpload)));
             var variableListe = from data in listeFamille.Descendants("DATA")
                                 select new Famille
                                 {
@@ -911,7 +912,8 @@ namespace TalmeVel
                 Boolean idAlerteur=false;
                 // Indexes are counted over the server families, but they are applied to dDFamille,
                 // whose index 0 is the blank entry.
-                IEnumerable<Famille> famMAin = from data in listeFamille.Descendants("DATA")
+                // listeFamille is null until a family list has been received.
+                IEnumerable<Famille> famMAin = from data in (listeFamille ?? new XDocument()).Descendants("DATA")
                     select new Famille
                     {
                         id = (int)data.Element("id"),
@@ -1217,8 +1219,12 @@ namespace TalmeVel
                     {
                         Famille fam = getFamilleEncour(this.dDFamille.SelectedItem.Label);
                         // Switching to another section copies the last downloaded variables as the
-                        // section's variable set.
-                        if (Ribbon1.id_section != fam.id)
+                        // section's variable set. The blank or "Alerteur" item is no section.
+                        if (fam == null)
+                        {
+                            id_section = 0;
+                        }
+                        else if (Ribbon1.id_section != fam.id)
                         {
                             id_section = fam.id;
                             listAllVariableDordalin.Clear();
@@ -1438,6 +1444,8 @@ namespace TalmeVel
 
                         RibbonDropDownItem item = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
                         item.Label = " ";
+                        // A negative id, which dDFamille_SelectionChanged skips.
+                        item.Tag = new Famille { id = -1, libelle = " " };
                         dDFamille.Items.Add(item);
                         foreach (var t in familles)
                         {
@@ -1515,13 +1523,14 @@ namespace TalmeVel
         {
             tbAlerteur.Checked = false;
             List<VariableClass> tabVariableRech = new List<VariableClass>();
+            List<VariableClass> listeRecherche = listAllVariable;
             if (isDordalinDynamique == "oui")
             {
-                // In Dordalin mode, listAllVariable from here on refers to the same list object as
-                // listAllVariableDordalinTemp. Later refills of one change the other.
-                listAllVariable = listAllVariableDordalinTemp;
+                // In Dordalin mode the variables of the current section are searched instead;
+                // listAllVariable itself is left as it is.
+                listeRecherche = listAllVariableDordalinTemp;
             }
-            foreach (VariableClass variableC in listAllVariable)
+            foreach (VariableClass variableC in listeRecherche)
             {
 
                 String variable = variableC.libelleVariable;
@@ -1680,11 +1689,12 @@ namespace TalmeVel
             {
                 tbEnregistrer.Checked = false;
                 List<VariableClass> tabVariableRech = new List<VariableClass>();
+                List<VariableClass> listeRecherche = listAllVariable;
                 if (isDordalinDynamique == "oui")
                 {
-                    listAllVariable = listAllVariableDordalinTemp;
+                    listeRecherche = listAllVariableDordalinTemp;
                 }
-                foreach (VariableClass variableC in listAllVariable)
+                foreach (VariableClass variableC in listeRecherche)
                 {
 
                     String variable = variableC.libelleVariable;
@@ -1795,9 +1805,8 @@ namespace TalmeVel
                         }
                         if (Globals.ThisAddIn.Application.ActiveDocument.Name.Contains("_brabevia"))
                         {
-                            // Only ".doc" is removed. Example: "42_brabevia.doc" gives 42. With
-                            // ".docx", "42x" is left, which fails to convert, so the id becomes 0.
-                            String nomModele = Globals.ThisAddIn.Application.ActiveDocument.Name.Replace("_brabevia", "").Replace(".doc", "");
+                            // Example: "42_brabevia.doc" or "42_brabevia.docx" gives 42.
+                            String nomModele = Globals.ThisAddIn.Application.ActiveDocument.Name.Replace("_brabevia", "").Replace(".docx", "").Replace(".doc", "");
                             try
                             {
                                 idModele = Convert.ToInt32(nomModele);
@@ -1826,7 +1835,7 @@ namespace TalmeVel
                             {
                                 ExceptionHelper.displayMessageBox(err);
                             }
-                            object fileformat = WdSaveFormat.wdFormatDocumentDefault;
+                            object fileformat = WdSaveFormat.wdFormatDocument;
 
                             // After SaveAs, the active document is the copy
                             // C:/brabevia/modeleTemp.doc, not the one first opened.
@@ -1865,7 +1874,7 @@ namespace TalmeVel
                             {
                                 ExceptionHelper.displayMessageBox(err);
                             }
-                            object fileformat = WdSaveFormat.wdFormatDocumentDefault;
+                            object fileformat = WdSaveFormat.wdFormatDocument;
 
                             Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.SaveAs(ref a3,
                                             ref fileformat, ref missing2, ref missing2,
@@ -1924,7 +1933,11 @@ namespace TalmeVel
                     if (isDordalinDynamique == "oui")
                     {
                         Famille fam = getFamilleEncour(this.dDFamille.SelectedItem.Label);
-                        if (Ribbon1.id_section != fam.id)
+                        if (fam == null)
+                        {
+                            id_section = 0;
+                        }
+                        else if (Ribbon1.id_section != fam.id)
                         {
                             id_section = fam.id;
                             listAllVariableDordalin.Clear();

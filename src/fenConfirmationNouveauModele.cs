@@ -28,7 +28,7 @@ namespace TalmeVel
         {
             Directory.CreateDirectory(Config.dossierLocal);
             object fichier = Config.dossierLocal + "/modeleTemp.doc";
-            object fileformat = WdSaveFormat.wdFormatDocumentDefault;
+            object fileformat = WdSaveFormat.wdFormatDocument;
             object missing = Missing.Value;
             Globals.ThisAddIn.Application.ActiveDocument.SaveAs(ref fichier,
                             ref fileformat, ref missing, ref missing,

@@ -76,30 +76,38 @@ namespace TalmeVel.classe
 
         private void WriteToStreamCallback(IAsyncResult asynchronousResult)
         {
-            HttpWebRequest webRequest = (HttpWebRequest)asynchronousResult.AsyncState;
-
-
-            Stream requestStream = webRequest.EndGetRequestStream(asynchronousResult);
-
-            byte[] buffer = new Byte[4096];
-            int bytesRead = 0;
-            int tempTotal = 0;
-
-             // Seek to the first byte not yet sent, so a later request continues from there.
-             _file.fileStream.Position = _dataSent;
-
-            // Stops at end of stream or before the body would reach ChunkSize; _dataSent counts
-            // only bytes actually written.
-            while ((bytesRead = _file.fileStream.Read(buffer, 0, buffer.Length)) != 0 && tempTotal + bytesRead < ChunkSize)
+            try
             {
-                requestStream.Write(buffer, 0, bytesRead);
-                requestStream.Flush();
-                _dataSent += bytesRead;
-                tempTotal += bytesRead;
+                HttpWebRequest webRequest = (HttpWebRequest)asynchronousResult.AsyncState;
+
+
+                Stream requestStream = webRequest.EndGetRequestStream(asynchronousResult);
+
+                byte[] buffer = new Byte[4096];
+                int bytesRead = 0;
+                int tempTotal = 0;
+
+                 // Seek to the first byte not yet sent, so a later request continues from there.
+                 _file.fileStream.Position = _dataSent;
+
+                // Stops at end of stream or before the body would reach ChunkSize; _dataSent counts
+                // only bytes actually written.
+                while ((bytesRead = _file.fileStream.Read(buffer, 0, buffer.Length)) != 0 && tempTotal + bytesRead < ChunkSize)
+                {
+                    requestStream.Write(buffer, 0, bytesRead);
+                    requestStream.Flush();
+                    _dataSent += bytesRead;
+                    tempTotal += bytesRead;
+                }
+                // The file stays open for the next chunk; ReadHttpResponseCallback closes it.
+                requestStream.Close();
+                webRequest.BeginGetResponse(new AsyncCallback(ReadHttpResponseCallback), webRequest);
             }
-            _file.fileStream.Close();
-            requestStream.Close();
-            webRequest.BeginGetResponse(new AsyncCallback(ReadHttpResponseCallback), webRequest);
+            catch
+            {
+                _file.fileStream.Close();
+                MessageBox.Show("Erreur de connexion au serveur.");
+            }
         }
 
         private void ReadHttpResponseCallback(IAsyncResult asynchronousResult)
@@ -114,14 +122,22 @@ namespace TalmeVel.classe
             }
             catch
             {
-                if (_dataSent < _dataLength)
+                _file.fileStream.Close();
+                MessageBox.Show("Erreur de connexion au serveur.");
+                return;
+            }
+            // Each answered chunk is followed by the next, appended to the file on the server.
+            if (_dataSent < _dataLength)
+            {
+                StartUpload(true);
+            }
+            else
+            {
+                _file.fileStream.Close();
+                _file.fileStream.Dispose();
+                if (UploadFinished != null)
                 {
-                    StartUpload(true);
-                }
-                else
-                {
-                    _file.fileStream.Close();
-                    _file.fileStream.Dispose();
+                    UploadFinished(this, EventArgs.Empty);
                 }
             }
         }

@@ -168,7 +168,9 @@ namespace TalmeVel.Tests
             fenPlacerCondition p = Condition(out alertes);
             string alerte = ((VariableAlerte)Ctrl<ListBox>(alertes, "listBoxAlerte").SelectedItem).id;
             string fichier = Path.Combine(Path.GetTempPath(), "logo.png");
-            File.WriteAllBytes(fichier, new byte[] { 137, 80, 78, 71 });
+            // Larger than one upload chunk, so it is sent in two requests.
+            byte[] image = new byte[16000000];
+            File.WriteAllBytes(fichier, image);
             Ctrl<Button>(p, "button4").PerformClick();
             fenImageComplement f = Fenetre<fenImageComplement>();
             Ctrl<TextBox>(f, "textLibelle").Text = "logo vip";
@@ -177,7 +179,24 @@ namespace TalmeVel.Tests
             Outils.Attendre(() => f.IsDisposed, "l'enregistrement");
             Assert.Equal("logo_vip;", Globals.ThisAddIn.listeImageAlerte);
             Assert.Contains("<libelleSignetImage>logo_vip</libelleSignetImage>", Get("getAlerteurImageComp.php?idModele=" + ruban.idModele));
-            Outils.Attendre(() => { try { return new WebClient().DownloadData(Globals.ThisAddIn.adresseRecupUpload + "/modele/_image_critere_" + alerte + "_logo.png").Length == 4; } catch (WebException) { return false; } }, "l'image envoyée");
+            Outils.Attendre(() => { try { return new WebClient().DownloadData(Globals.ThisAddIn.adresseRecupUpload + "/modele/_image_critere_" + alerte + "_logo.png").Length == image.Length; } catch (WebException) { return false; } }, "l'image envoyée");
+
+            // Without a server, the upload and the post each show the connection error.
+            Ctrl<Button>(p, "button4").PerformClick();
+            f = Fenetre<fenImageComplement>();
+            Ctrl<TextBox>(f, "textLibelle").Text = "logo hors ligne";
+            Ctrl<TextBox>(f, "textFichier").Text = fichier;
+            string adresse = Globals.ThisAddIn.adresseRecupUpload;
+            Globals.ThisAddIn.adresseRecupUpload = "http://localhost:1";
+            try
+            {
+                Ctrl<Button>(f, "button1").PerformClick();
+                Outils.Attendre(() => Outils.Messages.Count(m => m == "Erreur de connexion au serveur.") == 2, "les deux erreurs de connexion");
+            }
+            finally
+            {
+                Globals.ThisAddIn.adresseRecupUpload = adresse;
+            }
         }
 
         [Fact]

@@ -123,6 +123,14 @@ namespace TalmeVel.Tests
             Assert.Equal(typeof(fenConfirmationUpdateModele), fen.GetType());
             Assert.Equal("modeleTemp.doc", word.ActiveDocument.Name);
             fen.Close();
+
+            nom = Config.dossierLocal + "/43_brabevia.docx";
+            word.ActiveDocument.SaveAs(ref nom, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m, ref m);
+            ruban.tbEnregistrer.Cliquer();
+            fen = Fenetre<fenConfirmationUpdateModele>();
+            Assert.Equal(43, Outils.Champ<int>(fen, "idModeleF"));
+            Types(fen);
+            fen.Close();
         }
 
         /// <summary>A template created from the ribbon with two variables and a one-column table, saved (first save).</summary>

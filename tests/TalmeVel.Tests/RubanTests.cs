@@ -82,8 +82,29 @@ namespace TalmeVel.Tests
             Assert.False(ruban.editbRechercher.Enabled);
             Assert.False(ruban.btnRechercher.Enabled);
             AttendreLibelles(ruban.dDVariables, " ", "Client - Ventes", "Montant - Ventes");
+            // No section chosen: the table buttons ask for one.
+            object m = System.Reflection.Missing.Value;
+            word.ActiveDocument.Tables.Add(word.ActiveDocument.ActiveWindow.Selection.Range, 1, 1, ref m, ref m);
+            ruban.dDFamille.Choisir(0);
+            ruban.tbModifier.Cliquer();
+            ruban.tbTabCreer.Cliquer();
+            Assert.Equal(new[] { "Veuillez sélectionner une section", "Veuillez sélectionner une section" }, Outils.Messages);
+            // The search for placed variables in a section leaves the others' list as it is.
+            ruban.tbAlerteur.Cliquer();
             ruban.dDTypedebase.Choisir(1);
             Assert.True(ruban.btnRechercher.Enabled);
+            ruban.dDFamille.Choisir(1);
+            AttendreLibelles(ruban.dDVariables, " ", "Nom - Client", "Ville - Client");
+            ruban.dDVariables.Choisir(1);
+            ruban.dDFamille.Choisir(2);
+            AttendreLibelles(ruban.dDVariables, " ", "Numéro - Facture", "Date - Facture", "Total HT - Facture");
+            ruban.tbAlerteur.Cliquer();
+            Outils.Attendre(() => Application.OpenForms.OfType<fenConditionAlphanum>().Any(), "la fenêtre des alertes ; messages : " + string.Join(" / ", Outils.Messages));
+            fenConditionAlphanum alertes = Application.OpenForms.OfType<fenConditionAlphanum>().Single();
+            Outils.Attendre(() => Outils.Champ<ComboBox>(alertes, "comboVariable").Items.Count == 1, "NOM_CLIENT parmi les variables placées");
+            Outils.Attendre(() => Outils.Champ<ListBox>(alertes, "listBoxAlerte").DataSource != null, "ses alertes");
+            alertes.Close();
+            Assert.Equal(3, Outils.Messages.Count);
         }
 
         [Fact]
@@ -95,11 +116,13 @@ namespace TalmeVel.Tests
 
             ruban.editbRechercher.Text = "";
             ruban.btnRechercher.Cliquer();
+            ruban.dDFamille.Choisir(0);
             ruban.dDVariables.Choisir(0);
             Thread.Sleep(500);
             Application.DoEvents();
             Assert.Equal(new[] { " ", "Nom - Client", "Ville - Client" }, Libelles(ruban.dDVariables));
             Assert.Empty(word.ActiveDocument.Blocs);
+            Assert.Empty(Outils.Messages);
 
             ruban.dDTypedebase.Choisir(0);
             Assert.Empty(ruban.dDFamille.Items);
