@@ -590,7 +590,7 @@ namespace TalmeVel
                         typeInfo = (string)data.Element("typeInfo"),
                         listeSignetImb = (string)data.Element("listeSignetImbrique"),
                         id_type_tableau = (int)data.Element("id_type_tableau"),
-                        tabImbriqueOrientationVertical = (string)data.Element("tabImbriqueOrientationVertical"),
+                        tabImbriqueOrientationVertical = (string)data.Element("orientationVertical"),
                     };
 
                 // All three lists are rebuilt here, so switching tables discards any edits made to
@@ -935,10 +935,11 @@ namespace TalmeVel
                         }
                         else
                         {
-                            // A later mismatch clears tableRecup, so only a table where the last
-                            // column also matches is kept.
+                            // A mismatch clears tableRecup and ends the comparison, so only a
+                            // table where every column matches is kept.
                             isBonTableau = false;
                             tableRecup = null;
+                            break;
                         }
                         nombreCol++;
                     }
@@ -1314,7 +1315,8 @@ namespace TalmeVel
         private void button1_Click(object sender, EventArgs e)
         {
             VariableClassRecup varTest = null;
-            // Takes only the first chosen column. Saving does nothing when no column is chosen.
+            // Takes only the first chosen column. Saving does nothing when no column is chosen, or
+            // when no matching Word table was found, which the loading has already reported.
             foreach (VariableClassRecup var in listeVariableChoisit)
             {
                 if (varTest == null)
@@ -1322,12 +1324,10 @@ namespace TalmeVel
                     varTest = var;
                 }
             }
-            if (varTest != null)
+            if (varTest != null && tableRecup != null)
             {
                 object oMissing = System.Reflection.Missing.Value;
 
-                // tableRecup is dereferenced without a check, so saving assumes a matching Word
-                // table was found.
                 tableRecup.AllowAutoFit = true;
                 tableRecup.AutoFitBehavior(WdAutoFitBehavior.wdAutoFitWindow);
                 string grpSignet = "";
@@ -1457,13 +1457,12 @@ namespace TalmeVel
                     }
                     try
                     {
-                        // The server gets only 0 or 1 here, not the 1 to 4 type passed to
-                        // modificationTableau. The chosen variant is reloaded only from
-                        // "orientationVertical".
+                        // The server gets the same 0, or 1 to 4 type, as modificationTableau, and
+                        // the chosen variant is reloaded from "orientationVertical".
                         int verti = 0;
                         if(this.checkBoxVertical.CheckState == CheckState.Checked)
                         {
-                            verti = 1;
+                            verti = this.comboBoxTypeImb.SelectedIndex + 1;
                         }
                         // Posts to the nested-table variant, which also carries
                         // listeSignetImbrique, colImbrique (1-based place of the chosen column) and

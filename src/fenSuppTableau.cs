@@ -460,7 +460,7 @@ namespace TalmeVel
                 foreach (Microsoft.Office.Interop.Word.Table tableauB in Globals.ThisAddIn.Application.ActiveDocument.Tables)
                 {
                     // doMain stays true after the first full match, so the first matching table
-                    // wins. A later column mismatch still resets it to null.
+                    // wins. A column mismatch resets it to null and ends that table's comparison.
                     if (doMain == false && tableauB.Columns.Count == listeVariableChoisitInit.Count)
                     {
                         int colo = 1;
@@ -487,6 +487,7 @@ namespace TalmeVel
                             {
                                 doMain = false;
                                 tableRecup = null;
+                                break;
                             }
                             colo++;
                         }

@@ -309,7 +309,49 @@ namespace TalmeVel.Tests
             Word.Table imb = word.ActiveDocument.Tables[1].Cell(2, 2).Tables[1];
             Assert.Equal(new[] { "Numéro de lot - Lots", "LOT_NUMERO" }, Cellules(imb, 1));
             Assert.Equal(new[] { "Date de péremption - Lots", "LOT_PEREMPTION" }, Cellules(imb, 2));
-            Outils.Attendre(() => Serveur("recupColonneTableau.php?idModele=" + ruban.idModele + "&nomTab=Tableau1").Descendants("orientationVertical").First().Value == "1", "l'orientation enregistrée");
+            Outils.Attendre(() => Serveur("recupColonneTableau.php?idModele=" + ruban.idModele + "&nomTab=Tableau1").Descendants("orientationVertical").First().Value == "2", "l'orientation enregistrée");
+            Outils.Attendre(() => Outils.Messages.Contains("Le tableau a été mis à jour"), "le message");
+            m = Modifier(ruban);
+            Assert.True(Outils.Champ<CheckBox>(m, "checkBoxVertical").Checked);
+            Assert.Equal(1, Outils.Champ<ComboBox>(m, "comboBoxTypeImb").SelectedIndex);
+            m.Close();
+        }
+
+        /// <summary>A Word table is taken for a template table only when all its columns hold the codes,
+        /// not for one whose last column alone does; a save with no table found does nothing.</summary>
+        [Fact]
+        public void Seul_un_tableau_Word_dont_toutes_les_colonnes_correspondent_est_modifie_ou_supprime()
+        {
+            Word.Application word;
+            Ribbon1 ruban = Modele(out word);
+            Enregistrer(Ajouter(ruban, "LIGNE_DESIGNATION", "LIGNE_PRIX"));
+            Word.Table vrai = word.ActiveDocument.Tables[1];
+            object m = Missing.Value;
+            Word.Table leurre = word.ActiveDocument.Tables.Add(word.ActiveWindow.Selection.Range, 2, 2, ref m, ref m);
+            leurre.Cell(2, 1).Range.Text = "AUTRE";
+            leurre.Cell(2, 2).Range.Text = "LIGNE_PRIX";
+            Assert.Same(leurre, word.ActiveDocument.Tables[1]);
+
+            fenModifTableau f = Modifier(ruban);
+            Assert.Same(vrai, Outils.Champ<Word.Table>(f, "tableRecup"));
+            f.Close();
+            ruban.tbModifier.Cliquer();
+            f = Fenetre<fenModifTableau>();
+            Outils.Attendre(() => Outils.Champ<ComboBox>(f, "comboTableau").Items.Count == 1, "la liste");
+            vrai.Cell(2, 1).Range.Text = "AUTRE";
+            Choisir(f, "comboTableau", "Tableau1");
+            Outils.Attendre(() => Outils.Messages.Contains("Le tableau n'a pas été trouvé"), "le message");
+            Outils.Champ<Button>(f, "button1").PerformClick();
+            Assert.False(f.IsDisposed);
+            f.Close();
+            vrai.Cell(2, 1).Range.Text = "LIGNE_DESIGNATION";
+
+            ruban.tbSupprimer.Cliquer();
+            fenSuppTableau s = Fenetre<fenSuppTableau>();
+            Choisir(s, "comboTableau", "Tableau1");
+            Charge(s, () => Outils.Champ<ListBox>(s, "listBox2").Items.Count > 0);
+            Enregistrer(s);
+            Assert.Same(leurre, word.ActiveDocument.Tables.Cast<Word.Table>().Single());
         }
     }
 }
