@@ -1622,9 +1622,9 @@ namespace TalmeVel
             {
                 TalmeVel.classe.ExceptionHelper.displayMessageBox(ex);
             }
-            // SaveAs uses the default format whatever the extension is, and the document is then
-            // renamed to that path.
-            object fileFormat = WdSaveFormat.wdFormatDocumentDefault;
+            // SaveAs writes the Word 97-2003 format that the ".doc" name and upload key carry, and
+            // the document is then renamed to that path.
+            object fileFormat = WdSaveFormat.wdFormatDocument;
             Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.SaveAs(ref filename,
                 ref fileFormat, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing ,ref oMissing ,ref oMissing,ref oMissing,ref oMissing , ref oMissing, ref oMissing,ref oMissing);
             Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.Save();
@@ -1918,7 +1918,7 @@ namespace TalmeVel
                 newVar.coLSelect = var.coLSelect;
                 newVar.description = var.description;
                 newVar.idIndex = var.idIndex;
-                newVar.idVariable = var.idIndex;
+                newVar.idVariable = var.idVariable;
                 newVar.isExterieur = var.isExterieur;
                 newVar.libelleTypeInfo = var.libelleTypeInfo;
                 newVar.libelleVariableCompletAvecCompteur = var.libelleVariableCompletAvecCompteur;
@@ -1956,7 +1956,7 @@ namespace TalmeVel
                 newVar.coLSelect = var.coLSelect;
                 newVar.description = var.description;
                 newVar.idIndex = var.idIndex;
-                newVar.idVariable = var.idIndex;
+                newVar.idVariable = var.idVariable;
                 newVar.isExterieur = var.isExterieur;
                 newVar.libelleTypeInfo = var.libelleTypeInfo;
                 newVar.libelleVariableCompletAvecCompteur = var.libelleVariableCompletAvecCompteur;

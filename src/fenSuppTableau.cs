@@ -279,7 +279,7 @@ namespace TalmeVel
             {
 
             }
-            object fileFormat = WdSaveFormat.wdFormatDocumentDefault;
+            object fileFormat = WdSaveFormat.wdFormatDocument;
             Globals.ThisAddIn.Application.ActiveDocument.SaveAs(ref fileName,
                ref fileFormat, ref missing, ref missing,
                ref missing, ref missing, ref missing, ref missing,
@@ -396,7 +396,7 @@ namespace TalmeVel
                     MessageBox.Show("Le tableau n'a pas été trouvé");
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { tableRecup = null; MessageBox.Show(ex.Message + "\n" + ex.InnerException); }
         }
         #region Variables
 
@@ -498,7 +498,7 @@ namespace TalmeVel
                     MessageBox.Show("Le tableau n'a pas été trouvé");
                 }
             }
-            catch (Exception ex) { MessageBox.Show(ex.Message + "\n" + ex.InnerException); }
+            catch (Exception ex) { tableRecup = null; MessageBox.Show(ex.Message + "\n" + ex.InnerException); }
         }
         #endregion
 
