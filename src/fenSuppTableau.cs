@@ -279,7 +279,7 @@ namespace TalmeVel
             {
 
             }
-            object fileFormat = WdSaveFormat.wdFormatDocumentDefault;
+            object fileFormat = WdSaveFormat.wdFormatDocument;
             Globals.ThisAddIn.Application.ActiveDocument.SaveAs(ref fileName,
                ref fileFormat, ref missing, ref missing,
                ref missing, ref missing, ref missing, ref missing,
@@ -396,7 +396,7 @@ namespace TalmeVel
                     MessageBox.Show("Le tableau n'a pas été trouvé");
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { tableRecup = null; MessageBox.Show(ex.Message + "\n" + ex.InnerException); }
         }
         #region Variables
 
@@ -460,7 +460,7 @@ namespace TalmeVel
                 foreach (Microsoft.Office.Interop.Word.Table tableauB in Globals.ThisAddIn.Application.ActiveDocument.Tables)
                 {
                     // doMain stays true after the first full match, so the first matching table
-                    // wins. A later column mismatch still resets it to null.
+                    // wins. A column mismatch resets it to null and ends that table's comparison.
                     if (doMain == false && tableauB.Columns.Count == listeVariableChoisitInit.Count)
                     {
                         int colo = 1;
@@ -487,6 +487,7 @@ namespace TalmeVel
                             {
                                 doMain = false;
                                 tableRecup = null;
+                                break;
                             }
                             colo++;
                         }
@@ -497,7 +498,7 @@ namespace TalmeVel
                     MessageBox.Show("Le tableau n'a pas été trouvé");
                 }
             }
-            catch (Exception ex) { MessageBox.Show(ex.Message + "\n" + ex.InnerException); }
+            catch (Exception ex) { tableRecup = null; MessageBox.Show(ex.Message + "\n" + ex.InnerException); }
         }
         #endregion
 
