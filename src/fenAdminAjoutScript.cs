@@ -201,7 +201,7 @@ namespace TalmeVel
 
         /// <summary>
         /// The test needs both the link and the key and only opens a preview window; nothing is
-        /// posted. If the preview cannot be created, the exception is dropped without a message.
+        /// posted. If the preview cannot be created, the exception's message is shown.
         /// </summary>
         private void boutonTestPHP_Click(object sender, EventArgs e)
         {
@@ -213,8 +213,9 @@ namespace TalmeVel
                     fenApercuResultat.Show();
                     return;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message);
                     return;
                 }
             }

@@ -90,14 +90,13 @@ namespace TalmeVel
                         // Each id must parse as an int. One non-numeric id aborts the whole fill
                         // and leaves the combo partly populated.
                         int typeInt = int.Parse(type.id);
-                        // Index matching assumes the entries before the match were each counted
-                        // once. compteurIndex only advances on non-matching rows and stays put on
-                        // a match. With ids [3, 5, 7] and idTypeModele 5, the position is 1. If
-                        // two rows match, the later match wins, and its index is lower than its
-                        // real position.
+                        // compteurIndex counts every row, so a match gets its own position. With
+                        // ids [3, 5, 7] and idTypeModele 5, the position is 1. If two rows match,
+                        // the later match wins.
                         if (typeInt == Globals.ThisAddIn.idTypeModele || typeInt == id_section)
                         {
                             indexPosition = compteurIndex;
+                            compteurIndex += 1;
                         }
                         else
                         {
@@ -156,24 +155,25 @@ namespace TalmeVel
             myHttpWebRequest.ContentType = "application/x-www-form-urlencoded";
             myHttpWebRequest.ContentLength = data.Length;
 
-            Stream requestStream = myHttpWebRequest.GetRequestStream();
-            requestStream.Write(data, 0, data.Length);
-            requestStream.Close();
+            using (Stream requestStream = myHttpWebRequest.GetRequestStream())
+            {
+                requestStream.Write(data, 0, data.Length);
+            }
 
-            HttpWebResponse response = (HttpWebResponse)myHttpWebRequest.GetResponse();
+            // Closing the response also closes its stream, which the reader reads.
+            using (HttpWebResponse response = (HttpWebResponse)myHttpWebRequest.GetResponse())
+            {
+                Stream responseStream = response.GetResponseStream();
 
-            Stream responseStream = response.GetResponseStream();
+                StreamReader myStreamReader = new StreamReader(responseStream, Encoding.Default);
 
-            StreamReader myStreamReader = new StreamReader(responseStream, Encoding.Default);
+                string pageContent = myStreamReader.ReadToEnd();
 
-            string pageContent = myStreamReader.ReadToEnd();
+                myStreamReader.Close();
+                responseStream.Close();
 
-            myStreamReader.Close();
-            responseStream.Close();
-
-            response.Close();
-
-            return pageContent;
+                return pageContent;
+            }
         }
 
         
@@ -202,13 +202,21 @@ namespace TalmeVel
                 String urlDeleteTableauModeleString = String.Format("{0}/deleteLigneTableauModuleWordModele.php", Globals.ThisAddIn.adresseRecupUpload);
                 Dictionary<string, string> postParamsDeleteTableauModel = new Dictionary<string, string>();
                 postParamsDeleteTableauModel.Add("idModele", "" + idModeleF);
-                HttpPostRequest(urlDeleteTableauModeleString, postParamsDeleteTableauModel);
+                if (HttpPostRequest(urlDeleteTableauModeleString, postParamsDeleteTableauModel).Equals("ERR"))
+                {
+                    MessageBox.Show("Erreur dans la suppression");
+                    return;
+                }
 
                 //Delete les liaisons champ document
                 String urlSuppLiaisonChampDocString = String.Format("{0}/suppLiaisonModeleChampDoc.php", Globals.ThisAddIn.adresseRecupUpload);
                 Dictionary<string, string> postParamsLiaisonChampDoc = new Dictionary<string, string>();
                 postParamsLiaisonChampDoc.Add("idModele", "" + idModeleF);
-                HttpPostRequest(urlSuppLiaisonChampDocString, postParamsLiaisonChampDoc);
+                if (HttpPostRequest(urlSuppLiaisonChampDocString, postParamsLiaisonChampDoc).Equals("ERR"))
+                {
+                    MessageBox.Show("Erreur dans la suppression");
+                    return;
+                }
 
                 //recree les liaisons
                 String urlUpdateLigneTableauModeleString = String.Format("{0}/updateLigneTableauModuleWordModeleSelonSignet.php", Globals.ThisAddIn.adresseRecupUpload);
@@ -219,7 +227,11 @@ namespace TalmeVel
                     Dictionary<string, string> postParamsLigneTableauxModele = new Dictionary<string, string>();
                     postParamsLigneTableauxModele.Add("idModele", "" + idModeleF);
                     postParamsLigneTableauxModele.Add("idTableau", "" + idTabE);
-                    HttpPostRequest(urlUpdateLigneTableauModeleString, postParamsLigneTableauxModele);
+                    if (HttpPostRequest(urlUpdateLigneTableauModeleString, postParamsLigneTableauxModele).Equals("ERR"))
+                    {
+                        MessageBox.Show("Erreur dans l'ajout");
+                        return;
+                    }
                 }
 
                 //on recupere le type du modele
@@ -251,23 +263,33 @@ namespace TalmeVel
                 postParamsNomModele.Add("idType", "" + idTypingModele);
                 postParamsNomModele.Add("idSection", "" + id_section);
                 postParamsNomModele.Add("hasTypeChange", "" + hasTypeHasChange);
-                HttpPostRequest(urlUpdateNomModeleString, postParamsNomModele);
+                if (HttpPostRequest(urlUpdateNomModeleString, postParamsNomModele).Equals("ERR"))
+                {
+                    MessageBox.Show("Erreur dans la mise à jour du nom du modèle");
+                    return;
+                }
+                Globals.ThisAddIn.nomModele = textNomModel.Text;
 
 
                 //creer les liaisons entre le modele et le champ du document
                 String urlLiaisonChampDocString = String.Format("{0}/addLiaisonModeleChampDoc.php", Globals.ThisAddIn.adresseRecupUpload);
                 // Field links are re-added one request per field. A failure part-way through jumps
-                // to the catch, leaving only some links created after the earlier delete.
+                // to the catch, or stops at the "ERR" answer, leaving only some links created
+                // after the earlier delete.
                 foreach (VariableClass champ in listChamp)
                 {
                     Dictionary<string, string> postParamsChampDoc = new Dictionary<string, string>();
                     postParamsChampDoc.Add("idModele", "" + idModeleF);
                     postParamsChampDoc.Add("idChamp", "" + champ.idVariable);
-                    HttpPostRequest(urlLiaisonChampDocString, postParamsChampDoc);
+                    if (HttpPostRequest(urlLiaisonChampDocString, postParamsChampDoc).Equals("ERR"))
+                    {
+                        MessageBox.Show("Erreur dans l'ajout");
+                        return;
+                    }
                  }
 
-                // The form closes only when every request above succeeded. Any exception keeps the
-                // dialog open, but the server state is already partly changed.
+                // The form closes only when every request above succeeded. Any exception or "ERR"
+                // answer keeps the dialog open, but the server state is already partly changed.
                 this.Invoke(new MethodInvoker(() =>
                 {
                     this.Close();

@@ -169,8 +169,11 @@ namespace TalmeVel
         {
             try
             {
-                WebClient client = new WebClient();
-                string info = client.DownloadString(string.Format("{0}/getverifHasPJArticle.php?idModele=" + idModele, Globals.ThisAddIn.adresseRecupUpload));
+                string info;
+                using (WebClient client = new WebClient())
+                {
+                    info = client.DownloadString(string.Format("{0}/getverifHasPJArticle.php?idModele=" + idModele, Globals.ThisAddIn.adresseRecupUpload));
+                }
                 try
                 {
                     XDocument xdoc = lireXml(info);
@@ -195,10 +198,10 @@ namespace TalmeVel
 
                         try
                         {
-                            // The attachment settings change only when mettrePJArticle parses to a
-                            // value above 0. A value of 0, a missing value or text that is not a
-                            // number leaves the previous mettrePJArticle and idTypePJARticle in
-                            // place.
+                            // A value above 0 sets the attachment flag and its type; a value of 0
+                            // clears both, so a template without attachments does not keep the
+                            // previous template's. A missing value or text that is not a number
+                            // leaves the previous mettrePJArticle and idTypePJARticle in place.
                             i = int.Parse(f.mettrePJArticle);
                             if (i > 0)
                             {
@@ -218,6 +221,11 @@ namespace TalmeVel
                                 {
 
                                 }
+                            }
+                            else
+                            {
+                                Globals.ThisAddIn.mettrePJArticle = 0;
+                                Globals.ThisAddIn.idTypePJARticle = 0;
                             }
                         }
                         catch (Exception ex)
@@ -316,6 +324,11 @@ namespace TalmeVel
 
                             }
                         }
+                        else
+                        {
+                            Globals.ThisAddIn.mettrePJArticle = 0;
+                            Globals.ThisAddIn.idTypePJARticle = 0;
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -373,9 +386,11 @@ namespace TalmeVel
                     Object name = Globals.ThisAddIn.adresseRecupUpload + "/modele/" + idModele + "_brabevia.doc";
                     Object saveOption = WdSaveOptions.wdDoNotSaveChanges;
                     // The current window is closed without saving, so any unsaved edits are
-                    // discarded. If no document is open, ActiveDocument throws and the recovery
-                    // below runs.
-                    Globals.ThisAddIn.Application.ActiveDocument.ActiveWindow.Close(ref saveOption, ref missing);
+                    // discarded. With no document open there is no window to close.
+                    if (Globals.ThisAddIn.Application.Documents.Count > 0)
+                    {
+                        Globals.ThisAddIn.Application.ActiveDocument.ActiveWindow.Close(ref saveOption, ref missing);
+                    }
 
                     Microsoft.Office.Interop.Word.Document doc = Globals.ThisAddIn.Application.Documents.Open(ref name, ref missing, ref missing,
                                                               ref missing, ref missing, ref missing, ref missing,

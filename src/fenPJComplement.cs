@@ -140,10 +140,10 @@ namespace TalmeVel
 					// The upload is started before the record is posted; both run independently,
 					// so the record may be saved before the file arrives.
 					upload.StartUpload("");
-					// New attachments are numbered after the currently loaded list, e.g. three
-					// loaded items give 4; listPJ must already be filled by the first refresh or
-					// this throws.
-					int numEle = listPJ.Count() + 1;
+					// New attachments are numbered after the currently loaded list, in the order of
+					// the selection, e.g. three loaded items give 4, then 5 for a second file picked
+					// with it; listPJ must already be filled by the first refresh or this throws.
+					int numEle = listPJ.Count() + i;
 					try
 					{
 						KeyValuePair<string, string>[] parameters = new KeyValuePair<string, string>[]

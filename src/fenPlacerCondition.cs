@@ -111,9 +111,8 @@ namespace TalmeVel
                         // i counts the conditions that come before the first one whose id matches
                         // the saved id_condition. That count is the position of the match in
                         // comboBox1, which is bound to listCOndition in the same order. Example:
-                        // with ids 4, 7, 9 and a saved id of 9, i ends at 2. If no id matches, i
-                        // equals the list count and setting SelectedIndex throws, which the outer
-                        // catch swallows.
+                        // with ids 4, 7, 9 and a saved id of 9, i ends at 2. If no id matches, the
+                        // combo keeps its selection and the saved style is still loaded.
                         int i = 0;
                         bool trouve = false;
                         foreach(Condition condi in listCOndition)
@@ -128,7 +127,8 @@ namespace TalmeVel
                                     i++;
                             }
                         }
-                        comboBox1.SelectedIndex = i;
+                        if (trouve)
+                            comboBox1.SelectedIndex = i;
                         couleurCaractere = variableDansModele.couleur;
                         tailleCaractere = variableDansModele.tailleCaractere;
                         couleurCaractere = variableDansModele.couleur;
@@ -146,7 +146,7 @@ namespace TalmeVel
             }
             catch (Exception err)
             {
-
+                ExceptionHelper.displayMessageBox(err);
             }
         }
 
@@ -209,7 +209,7 @@ namespace TalmeVel
             }
             catch (Exception err)
             {
-
+                ExceptionHelper.displayMessageBox(err);
             }
         }
 

@@ -41,12 +41,16 @@ namespace TalmeVel.Tests
             Ribbon1.id_section = 0;
             Globals.ThisAddIn.nomModele = "";
             Globals.ThisAddIn.idTypeModele = 0;
+            // The template opened before had attachments for its articles; this one has none.
+            Globals.ThisAddIn.mettrePJArticle = 1;
+            Globals.ThisAddIn.idTypePJARticle = 2;
 
             Ouvrir(ruban, "Modèle à ouvrir", "Facture");
 
             Assert.Equal(id + "_brabevia.doc", word.ActiveDocument.Name);
             Assert.True(word.ActiveDocument.Bookmarks.Exists("VILLE_CLIENT_1"));
-            Assert.Equal(new object[] { "Modèle à ouvrir", 1, 6, id }, new object[] { Globals.ThisAddIn.nomModele, Globals.ThisAddIn.idTypeModele, Globals.ThisAddIn.idSection, ruban.idModele });
+            Assert.Equal(new object[] { "Modèle à ouvrir", 1, 6, id, 0, 0 }, new object[] { Globals.ThisAddIn.nomModele, Globals.ThisAddIn.idTypeModele,
+                Globals.ThisAddIn.idSection, ruban.idModele, Globals.ThisAddIn.mettrePJArticle, Globals.ThisAddIn.idTypePJARticle });
             Assert.Equal("Ventes", ruban.dDFamille.SelectedItem.Label);
             Outils.Attendre(() => ruban.dDVariables.Items.Any(i => i.Label == "Client - Ventes"), "les variables de la section");
         }
@@ -122,6 +126,13 @@ namespace TalmeVel.Tests
             Assert.Equal(42, Outils.Champ<int>(fen, "idModeleF"));
             Assert.Equal(typeof(fenConfirmationUpdateModele), fen.GetType());
             Assert.Equal("modeleTemp.doc", word.ActiveDocument.Name);
+
+            // The server has no template 42: its rename answers ERR, which is shown, and the window stays open.
+            Assert.DoesNotContain(Outils.Donnees("modele"), r => r["id"] == "42");
+            fen.Controls["textNomModel"].Text = "Modèle 42";
+            ((Button)fen.Controls["button1"]).PerformClick();
+            Assert.Contains("Erreur dans la mise à jour du nom du modèle", Outils.Messages);
+            Assert.False(fen.IsDisposed);
             fen.Close();
         }
 

@@ -95,6 +95,11 @@ namespace TalmeVel.Tests
             PieceJointe reste = Liste(fen)[0];
             Assert.Equal(new object[] { "plan.pdf", 1 }, new object[] { reste.libelle, reste.ordre });
             Assert.Equal("contenu de plan.pdf", new WebClient().DownloadString(Globals.ThisAddIn.adresseRecupUpload + "/getPj.php?id=" + reste.id));
+
+            // Two files picked at once are numbered one after the other.
+            ChoisirFichier(C<Button>(fen, "button2"), "\"" + Path.Combine(dossier, "plan.pdf") + "\" \"" + Path.Combine(dossier, "photo.png") + "\"");
+            Outils.Attendre(() => Liste(fen).Count == 3, "les deux pièces jointes choisies ensemble");
+            Assert.Equal(new[] { 1, 2, 3 }, Liste(fen).Select(p => p.ordre));
             Assert.Empty(Outils.Messages);
             fen.Close();
             pj.Close();
