@@ -99,7 +99,11 @@ namespace TalmeVel.classe
                     _dataSent += bytesRead;
                     tempTotal += bytesRead;
                 }
-                // The file stays open for the next chunk; ReadHttpResponseCallback closes it.
+                // The file stays open while chunks are left; ReadHttpResponseCallback sends them.
+                if (_dataSent >= _dataLength)
+                {
+                    _file.fileStream.Close();
+                }
                 requestStream.Close();
                 webRequest.BeginGetResponse(new AsyncCallback(ReadHttpResponseCallback), webRequest);
             }

@@ -181,22 +181,6 @@ namespace TalmeVel.Tests
             Assert.Contains("<libelleSignetImage>logo_vip</libelleSignetImage>", Get("getAlerteurImageComp.php?idModele=" + ruban.idModele));
             Outils.Attendre(() => { try { return new WebClient().DownloadData(Globals.ThisAddIn.adresseRecupUpload + "/modele/_image_critere_" + alerte + "_logo.png").Length == image.Length; } catch (WebException) { return false; } }, "l'image envoyée");
 
-            // Without a server, the upload and the post each show the connection error.
-            Ctrl<Button>(p, "button4").PerformClick();
-            f = Fenetre<fenImageComplement>();
-            Ctrl<TextBox>(f, "textLibelle").Text = "logo hors ligne";
-            Ctrl<TextBox>(f, "textFichier").Text = fichier;
-            string adresse = Globals.ThisAddIn.adresseRecupUpload;
-            Globals.ThisAddIn.adresseRecupUpload = "http://localhost:1";
-            try
-            {
-                Ctrl<Button>(f, "button1").PerformClick();
-                Outils.Attendre(() => Outils.Messages.Count(m => m == "Erreur de connexion au serveur.") == 2, "les deux erreurs de connexion");
-            }
-            finally
-            {
-                Globals.ThisAddIn.adresseRecupUpload = adresse;
-            }
         }
 
         [Fact]

@@ -141,6 +141,21 @@ namespace TalmeVel.Tests
             fen = Fenetre<fenConfirmationUpdateModele>();
             Assert.Equal(43, Outils.Champ<int>(fen, "idModeleF"));
             Types(fen);
+
+            // Without a server, the upload shows the connection error and the window stays open.
+            fen.Controls["textNomModel"].Text = "Modèle 43";
+            string adresse = Globals.ThisAddIn.adresseRecupUpload;
+            Globals.ThisAddIn.adresseRecupUpload = "http://localhost:1";
+            try
+            {
+                ((Button)fen.Controls["button1"]).PerformClick();
+                Outils.Attendre(() => { lock (Outils.Messages) return Outils.Messages.Contains("Erreur de connexion au serveur."); }, "l'erreur de l'envoi");
+            }
+            finally
+            {
+                Globals.ThisAddIn.adresseRecupUpload = adresse;
+            }
+            Assert.False(fen.IsDisposed);
             fen.Close();
         }
 

@@ -127,6 +127,10 @@ namespace TalmeVel.Tests
             Assert.True(C<CheckBox>(fen, "checkPJArticle").Checked);
             Assert.Equal("Photo", ((TypePJ)types.SelectedItem).libelle);
             fen.Close();
+
+            // A new template does not keep this one's option.
+            ruban.tbCreer.Cliquer();
+            Outils.Attendre(() => Globals.ThisAddIn.mettrePJArticle == 0 && Globals.ThisAddIn.idTypePJARticle == 0, "l'option du nouveau modèle");
         }
 
         [Fact]
