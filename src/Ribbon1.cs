@@ -466,6 +466,8 @@ namespace TalmeVel
                             idAlerteur = true;
                         }
                     }
+                    // The two alert callbacks run at once on pool threads: the check and the add are one step.
+                    lock (dDFamille)
                     if (!idAlerteur && !alerteurExiste)
                     {
                         RibbonDropDownItem itemLib = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
@@ -515,6 +517,8 @@ namespace TalmeVel
                             idAlerteur = true;
                         }
                     }
+                    // The two alert callbacks run at once on pool threads: the check and the add are one step.
+                    lock (dDFamille)
                     if (!idAlerteur && !alerteurExiste)
                     {
                         RibbonDropDownItem itemLib = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();

@@ -53,6 +53,8 @@ namespace TalmeVel.Tests
             ruban.tbAlerteur.Cliquer();
             fenConditionAlphanum f = Fenetre<fenConditionAlphanum>();
             Outils.Attendre(() => Ctrl<ComboBox>(f, "comboVariable").Items.Count == 2, "les variables placées");
+            // The alerts are asked for twice on opening; an answer arriving after an added alert's would empty the list.
+            Outils.Calme();
             return f;
         }
 

@@ -40,6 +40,8 @@ namespace TalmeVel.Tests
             lock (Messages) Messages.Clear();
             Ribbon1 ruban = (Ribbon1)Hote.Hote.Joindre(out word);
             Attendre(() => ruban.dDTypedebase.Items.Count > 1, "les types de base");
+            // The types' answer goes on filling the list and then selects its blank item.
+            Calme();
             return ruban;
         }
 
@@ -58,6 +60,17 @@ namespace TalmeVel.Tests
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
+        }
+
+        /// <summary>
+        /// Waits until the downloads started in this test have run their completions: the test's
+        /// synchronization context counts them, and the test ends only once that count is 0.
+        /// </summary>
+        public static void Calme()
+        {
+            object contexte = SynchronizationContext.Current;
+            FieldInfo compte = contexte.GetType().GetField("operationCount", BindingFlags.NonPublic | BindingFlags.Instance);
+            Attendre(() => (int)compte.GetValue(contexte) == 0, "les réponses en cours");
         }
 
         /// <summary>A private field of the add-in, for what it keeps without showing.</summary>

@@ -96,10 +96,15 @@ namespace TalmeVel.Tests
             Assert.Equal(new object[] { "plan.pdf", 1 }, new object[] { reste.libelle, reste.ordre });
             Assert.Equal("contenu de plan.pdf", new WebClient().DownloadString(Globals.ThisAddIn.adresseRecupUpload + "/getPj.php?id=" + reste.id));
 
-            // Two files picked at once are numbered one after the other.
+            // Two files picked at once are numbered one after the other. Each answer reloads the list:
+            // the test ends after both reloads, as a reload's Invoke left for after its end never returns.
+            int rechargements = 0;
+            C<ListBox>(fen, "listPieceJointe").DataSourceChanged += (s, e) => { if (((ListBox)s).DataSource != null) rechargements++; };
             ChoisirFichier(C<Button>(fen, "button2"), "\"" + Path.Combine(dossier, "plan.pdf") + "\" \"" + Path.Combine(dossier, "photo.png") + "\"");
-            Outils.Attendre(() => Liste(fen).Count == 3, "les deux pièces jointes choisies ensemble");
-            Assert.Equal(new[] { 1, 2, 3 }, Liste(fen).Select(p => p.ordre));
+            List<PieceJointe> ensemble = null;
+            Outils.Attendre(() => (ensemble = Liste(fen)).Count == 3, "les deux pièces jointes choisies ensemble");
+            Outils.Attendre(() => rechargements == 2, "les deux rechargements");
+            Assert.Equal(new[] { 1, 2, 3 }, ensemble.Select(p => p.ordre));
             Assert.Empty(Outils.Messages);
             fen.Close();
             pj.Close();
