@@ -74,6 +74,8 @@ namespace TalmeVel.Tests
             Ctrl<Button>(alertes, "buttonCondition").PerformClick();
             fenPlacerCondition f = Fenetre<fenPlacerCondition>();
             Outils.Attendre(() => Ctrl<ComboBox>(f, "comboBox1").Items.Count == 3, "les conditions du type Texte");
+            // Its saved rule comes in another answer, whose Invoke a test ended before would wait for forever.
+            Outils.Calme();
             return f;
         }
 
@@ -97,6 +99,7 @@ namespace TalmeVel.Tests
             Assert.Equal("Libelle : Client VIP", Ctrl<Label>(p, "label1").Text);
             Assert.Equal("Type : Texte", Ctrl<Label>(p, "labelType").Text);
             Outils.Attendre(() => Ctrl<ComboBox>(p, "comboBox1").Items.Count == 3, "les conditions du type Texte");
+            Outils.Calme();
         }
 
         [Fact]

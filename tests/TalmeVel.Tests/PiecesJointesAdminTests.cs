@@ -98,6 +98,8 @@ namespace TalmeVel.Tests
 
             // Two files picked at once are numbered one after the other. Each answer reloads the list:
             // the test ends after both reloads, as a reload's Invoke left for after its end never returns.
+            // A reload still on its way would renumber the second file.
+            Outils.Calme();
             int rechargements = 0;
             C<ListBox>(fen, "listPieceJointe").DataSourceChanged += (s, e) => { if (((ListBox)s).DataSource != null) rechargements++; };
             ChoisirFichier(C<Button>(fen, "button2"), "\"" + Path.Combine(dossier, "plan.pdf") + "\" \"" + Path.Combine(dossier, "photo.png") + "\"");
