@@ -103,8 +103,7 @@ namespace TalmeVel.Tests
             fenConditionAlphanum alertes = Application.OpenForms.OfType<fenConditionAlphanum>().Single();
             Outils.Attendre(() => Outils.Champ<ComboBox>(alertes, "comboVariable").Items.Count == 1, "NOM_CLIENT parmi les variables placées");
             // Its two requests for the alerts are answered before it is closed.
-            Outils.Attendre(() => Outils.Champ<ListBox>(alertes, "listBoxAlerte").DataSource != null, "ses alertes");
-            for (DateTime fin = DateTime.Now.AddMilliseconds(300); DateTime.Now < fin; Thread.Sleep(20)) Application.DoEvents();
+            Outils.Calme();
             alertes.Close();
             Assert.Equal(3, Outils.Messages.Count);
         }
