@@ -1,4 +1,4 @@
-// Stand-in for the web server module (continued): the endpoints that the alert windows add (job 11),
+// Stand-in for the web server module (continued): the endpoints that the alert windows add,
 // listed in the header of ServeurModule.cs.
 // An alert (table "alerte"): id, idModele, idVariable, libelleAlerte, descriptionAlerte, idScript.
 using System.Linq;

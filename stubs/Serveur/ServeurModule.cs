@@ -49,7 +49,7 @@
 //   updateNvelleRegleSurModele.php: POST idModele, idChamp, id, idCondition, val1, couleur, isCouleur, isGras, isSouligne, isItalic, taille, police, libelleVariable -> OK | ERR
 //   updatePJModeleDown.php / updatePJModeleUp.php: POST idPJ, ordre, ordreAncien, idModele -> OK | ERR
 //   updatePJNvelleRegleSurModele.php: POST id, listepj, signetAlerte -> OK | ERR
-// Endpoints added for the missing windows (other partial files of this folder):
+// Endpoints in the other partial files of this folder:
 //   ajoutImageComplement.php (ServeurAlertes.cs): POST id (alert), libelleSignet, cleImage (FileUpload key) -> id | ERR;
 //       the label is then listed by getAlerteurImageComp for the alert's template. Caller: fenImageComplement.button1_Click
 //   ajoutTexteComplementaire.php (ServeurAlertes.cs): POST id (alert), libelleSignet, texte -> id | ERR; the label is then

@@ -10,7 +10,7 @@ using Word = Microsoft.Office.Interop.Word;
 
 namespace TalmeVel.Tests
 {
-    /// <summary>Job 11: alerts on the variables placed in a template, from the ribbon's Alerteur button.</summary>
+    /// <summary>Alerts on the variables placed in a template, from the ribbon's Alerteur button.</summary>
     public class AlertesTests : IDisposable
     {
         private Ribbon1 ruban;

@@ -10,7 +10,7 @@ using Word = Microsoft.Office.Interop.Word;
 
 namespace TalmeVel.Tests
 {
-    /// <summary>Jobs 7 to 10: add, modify and delete a table, and a table built by a script.</summary>
+    /// <summary>Add, modify and delete a table, and a table built by a script.</summary>
     public class TableauxTests
     {
         /// <summary>A new template on "Gestion commerciale", as tbCreer makes it.</summary>
