@@ -170,10 +170,10 @@ namespace TalmeVel
                 var modeleVerif = from data in doc.Descendants("DATA")
                                   select new
                                   {
-                                      recup = (String)data.Element("mettrePJArticle"),
-                                      recup2 = (String)data.Element("id_type_pj"),
-                                      recup3 = (String)data.Element("libelle"),
-                                      recup4 = (String)data.Element("id_type_modele")
+                                      mettrePJArticle = (String)data.Element("mettrePJArticle"),
+                                      idTypePJ = (String)data.Element("id_type_pj"),
+                                      libelle = (String)data.Element("libelle"),
+                                      idTypeModele = (String)data.Element("id_type_modele")
                                   };
 
                 
@@ -184,14 +184,14 @@ namespace TalmeVel
                     {
                         // A missing or non-numeric mettrePJArticle throws here. It is reported,
                         // and the attachment settings are left unchanged.
-                        int valueSignet = Int32.Parse(t.recup);
+                        int mettrePJArticle = Int32.Parse(t.mettrePJArticle);
                         // A value above 0 sets the attachment flag and its type; a value of 0
                         // clears both, so a template does not keep the previous template's.
-                        if (valueSignet > 0)
+                        if (mettrePJArticle > 0)
                         {
                             try
                             {
-                                Globals.ThisAddIn.mettrePJArticle = valueSignet;
+                                Globals.ThisAddIn.mettrePJArticle = mettrePJArticle;
                             }
                             catch (Exception errw)
                             {
@@ -199,7 +199,7 @@ namespace TalmeVel
                             }
                             try
                             {
-                                Globals.ThisAddIn.idTypePJARticle = Int32.Parse(t.recup2);
+                                Globals.ThisAddIn.idTypePJARticle = Int32.Parse(t.idTypePJ);
                             }
                             catch (Exception errw)
                             {
@@ -221,10 +221,10 @@ namespace TalmeVel
 
                     // The name is taken even when the attachment fields failed to parse, because
                     // it sits outside the inner try.
-                    Globals.ThisAddIn.nomModele = t.recup3;
+                    Globals.ThisAddIn.nomModele = t.libelle;
                     try
                     {
-                        Globals.ThisAddIn.idTypeModele = Int32.Parse(t.recup4);
+                        Globals.ThisAddIn.idTypeModele = Int32.Parse(t.idTypeModele);
                     }
                     catch (Exception errw)
                     {
@@ -397,8 +397,7 @@ namespace TalmeVel
             {
                 try
                 {
-                    int a = Int32.Parse(resp);
-                    idModele = a;
+                    idModele = Int32.Parse(resp);
                     verifPJArticle();
                 }
                 catch (Exception err)
@@ -458,17 +457,17 @@ namespace TalmeVel
                     Famille fam = new Famille();
                     fam.id = 999;
                     fam.libelle = "Alerteur";
-                    Boolean idAlerteur = false;
+                    Boolean alerteurSelectionne = false;
                     for (int i = 0; i < dDFamille.Items.Count; i++)
                     {
-                        if (!idAlerteur && dDFamille.SelectedItem.Label == "Alerteur")
+                        if (!alerteurSelectionne && dDFamille.SelectedItem.Label == "Alerteur")
                         {
-                            idAlerteur = true;
+                            alerteurSelectionne = true;
                         }
                     }
                     // The two alert callbacks run at once on pool threads: the check and the add are one step.
                     lock (dDFamille)
-                    if (!idAlerteur && !alerteurExiste)
+                    if (!alerteurSelectionne && !alerteurExiste)
                     {
                         RibbonDropDownItem itemLib = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
                         itemLib.Label = fam.libelle;
@@ -509,17 +508,17 @@ namespace TalmeVel
                     Famille fam = new Famille();
                     fam.id = 999;
                     fam.libelle = "Alerteur";
-                    Boolean idAlerteur = false;
+                    Boolean alerteurSelectionne = false;
                     for (int i = 0; i < dDFamille.Items.Count; i++)
                     {
-                        if (!idAlerteur && dDFamille.SelectedItem.Label == "Alerteur")
+                        if (!alerteurSelectionne && dDFamille.SelectedItem.Label == "Alerteur")
                         {
-                            idAlerteur = true;
+                            alerteurSelectionne = true;
                         }
                     }
                     // The two alert callbacks run at once on pool threads: the check and the add are one step.
                     lock (dDFamille)
-                    if (!idAlerteur && !alerteurExiste)
+                    if (!alerteurSelectionne && !alerteurExiste)
                     {
                         RibbonDropDownItem itemLib = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
                         itemLib.Label = fam.libelle;
@@ -913,7 +912,7 @@ namespace TalmeVel
                 Famille fam = new Famille();
                 fam.id = 999;
                 fam.libelle = "Alerteur";
-                Boolean idAlerteur=false;
+                Boolean alerteurSelectionne=false;
                 // Indexes are counted over the server families, but they are applied to dDFamille,
                 // whose index 0 is the blank entry.
                 // listeFamille is null until a family list has been received.
@@ -926,12 +925,12 @@ namespace TalmeVel
 
                 for (int i = 0; i < dDFamille.Items.Count; i++)
                 {
-                    if (!idAlerteur && dDFamille.SelectedItem.Label == "Alerteur")
+                    if (!alerteurSelectionne && dDFamille.SelectedItem.Label == "Alerteur")
                     {
-                        idAlerteur = true;
+                        alerteurSelectionne = true;
                     }
                 }
-                if (!idAlerteur &&!alerteurExiste)
+                if (!alerteurSelectionne &&!alerteurExiste)
                 {
                     RibbonDropDownItem itemLib = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
                     itemLib.Label = fam.libelle;
@@ -971,15 +970,15 @@ namespace TalmeVel
                 Famille fam = new Famille();
                 fam.id = 999;
                 fam.libelle = "Alerteur";
-                Boolean idAlerteur = false;
+                Boolean alerteurSelectionne = false;
                 for (int i = 0; i < dDFamille.Items.Count; i++)
                 {
-                    if (!idAlerteur && dDFamille.SelectedItem.Label == "Alerteur")
+                    if (!alerteurSelectionne && dDFamille.SelectedItem.Label == "Alerteur")
                     {
-                        idAlerteur = true;
+                        alerteurSelectionne = true;
                     }
                 }
-                if (!idAlerteur && !alerteurExiste)
+                if (!alerteurSelectionne && !alerteurExiste)
                 {
                     RibbonDropDownItem itemLib = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
                     itemLib.Label = fam.libelle;
@@ -1331,15 +1330,15 @@ namespace TalmeVel
                             VariableClass v = new VariableClass();
                             v.libelleVariable = j;
                             v.libelleVariableComplet = j;
-                            Boolean notAdded = false;
+                            Boolean dejaAjoute = false;
                             foreach (VariableClass v1 in tabVariableRech)
                             {
                                 if (v1.libelleVariableComplet == v.libelleVariableComplet)
                                 {
-                                    notAdded = true;
+                                    dejaAjoute = true;
                                 }
                             }
-                            if (!notAdded)
+                            if (!dejaAjoute)
                             {
                                 tabVariableRech.Add(v);
                             }
@@ -1356,15 +1355,15 @@ namespace TalmeVel
                             VariableClass v = new VariableClass();
                             v.libelleVariable = j;
                             v.libelleVariableComplet = j;
-                            Boolean notAdded = false;
+                            Boolean dejaAjoute = false;
                             foreach (VariableClass v1 in tabVariableRech)
                             {
                                 if (v1.libelleVariableComplet == v.libelleVariableComplet)
                                 {
-                                    notAdded = true;
+                                    dejaAjoute = true;
                                 }
                             }
-                            if (!notAdded)
+                            if (!dejaAjoute)
                             {
                                 tabVariableRech.Add(v);
                             }
@@ -1537,7 +1536,6 @@ namespace TalmeVel
             foreach (VariableClass variableC in listeRecherche)
             {
 
-                String variable = variableC.libelleVariable;
                 Boolean signet = Globals.ThisAddIn.Application.ActiveDocument.Bookmarks.Exists(variableC.libelleVariable + "_1");
                 Boolean signet_2 = Globals.ThisAddIn.Application.ActiveDocument.Bookmarks.Exists(variableC.libelleVariable + "_2");
                 Boolean signet_3 = Globals.ThisAddIn.Application.ActiveDocument.Bookmarks.Exists(variableC.libelleVariable + "_3");
@@ -1674,7 +1672,7 @@ namespace TalmeVel
                         }
                     }
                 }
-                catch (Exception efsdf)
+                catch (Exception err)
                 {
                 }
             }
@@ -1701,7 +1699,6 @@ namespace TalmeVel
                 foreach (VariableClass variableC in listeRecherche)
                 {
 
-                    String variable = variableC.libelleVariable;
                     Boolean signet = Globals.ThisAddIn.Application.ActiveDocument.Bookmarks.Exists(variableC.libelleVariable + "_1");
                     Boolean signet_2 = Globals.ThisAddIn.Application.ActiveDocument.Bookmarks.Exists(variableC.libelleVariable + "_2");
                     Boolean signet_3 = Globals.ThisAddIn.Application.ActiveDocument.Bookmarks.Exists(variableC.libelleVariable + "_3");
@@ -1709,8 +1706,8 @@ namespace TalmeVel
                     Boolean signet_5 = Globals.ThisAddIn.Application.ActiveDocument.Bookmarks.Exists(variableC.libelleVariable + "_5");
                     // Also counts bookmarks starting with "<code>___", which are used for
                     // placements beyond the five numbered ones.
-                    var boo = Globals.ThisAddIn.Application.ActiveDocument.Bookmarks.OfType<Bookmark>().Where(x => x.Name.StartsWith(variableC.libelleVariable + "___")).FirstOrDefault()!=null;
-                    if (signet || signet_2 || signet_3 || signet_4 || signet_5 || boo)
+                    var signetSuite = Globals.ThisAddIn.Application.ActiveDocument.Bookmarks.OfType<Bookmark>().Where(x => x.Name.StartsWith(variableC.libelleVariable + "___")).FirstOrDefault()!=null;
+                    if (signet || signet_2 || signet_3 || signet_4 || signet_5 || signetSuite)
                     {
                         if (!tabVariableRech.Contains(variableC))
                         {
@@ -1825,15 +1822,13 @@ namespace TalmeVel
                             {
                                 System.IO.Directory.CreateDirectory(mainDir);
                             }
-                            object a3 = "C:/brabevia" + "/modeleTemp.doc";
-                            object missing2 = System.Reflection.Missing.Value;
+                            object fichier = Config.dossierLocal + "/modeleTemp.doc";
+                            object missing = System.Reflection.Missing.Value;
                             try
                             {
-                                String fileName = "C:/brabevia/modeleTemp.doc";
-
                                 // The old temp file is removed so that SaveAs writes a new one. A
                                 // failure is reported, and the save still goes ahead.
-                                File.Delete(fileName);
+                                File.Delete(Config.dossierLocal + "/modeleTemp.doc");
                             }
                             catch(Exception err)
                             {
@@ -1843,18 +1838,18 @@ namespace TalmeVel
 
                             // After SaveAs, the active document is the copy
                             // C:/brabevia/modeleTemp.doc, not the one first opened.
-                            Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.SaveAs(ref a3,
-                                            ref fileformat, ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2);
+                            Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.SaveAs(ref fichier,
+                                            ref fileformat, ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing);
                             Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.Save();
                             // Copies the saved temp file to a second path, overwriting any
                             // previous copy.
-                            System.IO.File.Copy("C:/brabevia/modeleTemp.doc", "C:/brabevia/modeleTemp2.doc", true);
+                            System.IO.File.Copy(Config.dossierLocal + "/modeleTemp.doc", Config.dossierLocal + "/modeleTemp2.doc", true);
                             fenConfirmationUpdateModele fenM = new fenConfirmationUpdateModele(tabVariableRech, idModele, listeEnreg, id_section);
                             fenM.Show();
                         }
@@ -1866,13 +1861,11 @@ namespace TalmeVel
                             {
                                 System.IO.Directory.CreateDirectory(mainDir);
                             }
-                            object a3 = "C:/brabevia" + "/modeleTemp.doc";
-                            object missing2 = System.Reflection.Missing.Value;
+                            object fichier = Config.dossierLocal + "/modeleTemp.doc";
+                            object missing = System.Reflection.Missing.Value;
                             try
                             {
-                                String fileName = "C:/brabevia/modeleTemp.doc";
-
-                                File.Delete(fileName);
+                                File.Delete(Config.dossierLocal + "/modeleTemp.doc");
                             }
                             catch (Exception err)
                             {
@@ -1880,16 +1873,16 @@ namespace TalmeVel
                             }
                             object fileformat = WdSaveFormat.wdFormatDocument;
 
-                            Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.SaveAs(ref a3,
-                                            ref fileformat, ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2,
-                                            ref missing2, ref missing2);
+                            Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.SaveAs(ref fichier,
+                                            ref fileformat, ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing,
+                                            ref missing, ref missing);
                             Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.Save();
-                            System.IO.File.Copy("C:/brabevia/modeleTemp.doc", "C:/brabevia/modeleTemp2.doc", true);
+                            System.IO.File.Copy(Config.dossierLocal + "/modeleTemp.doc", Config.dossierLocal + "/modeleTemp2.doc", true);
                             fenConfirmationUpdateModele fenM = new fenConfirmationUpdateModele(tabVariableRech, idModele, listeEnreg, id_section);
                             fenM.Show();
                         }
