@@ -69,45 +69,45 @@ namespace TalmeVel
             {
                 List<TableauClass> listeTableauCheck = new List<TableauClass>();
                 XDocument xml = XDocument.Parse(e.Result);
-                var Movies = (from data in xml.Descendants("DATA")
-                              select new TableauClass()
-                              {
-                                  // An explicit XElement cast to int throws if the element is
-                                  // missing. The outer catch then shows the message and nothing is
-                                  // listed.
-                                  id = (int)data.Element("id"),
-                                  nomTableau = (string)data.Element("nom_tableau"),
-                                  creerParScript = (int)data.Element("creer_par_script")
-                              });
+                var tableaux = (from data in xml.Descendants("DATA")
+                                select new TableauClass()
+                                {
+                                    // An explicit XElement cast to int throws if the element is
+                                    // missing. The outer catch then shows the message and nothing is
+                                    // listed.
+                                    id = (int)data.Element("id"),
+                                    nomTableau = (string)data.Element("nom_tableau"),
+                                    creerParScript = (int)data.Element("creer_par_script")
+                                });
                 comboTableau.Items.Clear();
                 // Never incremented, so the first item is never selected automatically. The user
                 // has to pick one, and that pick fires the column load.
                 int nbrTest = 0;
-                foreach (TableauClass varVeriable in Movies)
+                foreach (TableauClass tableau in tableaux)
                 {
                     try
                     {
                         WebClient client = new WebClient();
                         // Blocking call made once per table. Any failure, bad XML or missing field
                         // skips that table through the inner catch.
-                        string result = client.DownloadString(string.Format("{0}" + "/recupColonneTableau.php?idModele=" + idModeleF + "&nomTab=" + varVeriable.nomTableau.Trim(), Globals.ThisAddIn.adresseRecupUpload));
-                        XDocument xml6 = XDocument.Parse(result);
-                        var recupVariable2 = (from data in xml6.Descendants("DATA")
-                                              select new VariableClassRecup()
-                                              {
-                                                  id = (int)data.Element("ID"),
-                                                  hasTabImbrique = (int)data.Element("hasImbrique"),
-                                                  colImbrique = (string)data.Element("colImbrique"),
-                                                  libelle = (string)data.Element("libelle"),
-                                                  code = (string)data.Element("code"),
-                                                  nomColonne = (string)data.Element("colonne"),
-                                                  groupSur = (string)data.Element("sousTotalSur"),
-                                                  typeOperation = (string)data.Element("colTypeOperation"),
-                                                  typeInfo = (string)data.Element("typeInfo"),
-                                                  listeSignetImb = (string)data.Element("listeSignetImbrique")
-                                              });
+                        string result = client.DownloadString(string.Format("{0}" + "/recupColonneTableau.php?idModele=" + idModeleF + "&nomTab=" + tableau.nomTableau.Trim(), Globals.ThisAddIn.adresseRecupUpload));
+                        XDocument xmlColonnes = XDocument.Parse(result);
+                        var colonnesRecup = (from data in xmlColonnes.Descendants("DATA")
+                                             select new VariableClassRecup()
+                                             {
+                                                 id = (int)data.Element("ID"),
+                                                 hasTabImbrique = (int)data.Element("hasImbrique"),
+                                                 colImbrique = (string)data.Element("colImbrique"),
+                                                 libelle = (string)data.Element("libelle"),
+                                                 code = (string)data.Element("code"),
+                                                 nomColonne = (string)data.Element("colonne"),
+                                                 groupSur = (string)data.Element("sousTotalSur"),
+                                                 typeOperation = (string)data.Element("colTypeOperation"),
+                                                 typeInfo = (string)data.Element("typeInfo"),
+                                                 listeSignetImb = (string)data.Element("listeSignetImbrique")
+                                             });
                         List<VariableClassRecup> nouvListe = new List<VariableClassRecup>();
-                        foreach (VariableClassRecup variable in recupVariable2)
+                        foreach (VariableClassRecup variable in colonnesRecup)
                         {
                             nouvListe.Add(variable);
                         }
@@ -134,7 +134,6 @@ namespace TalmeVel
                                 }
                                 foreach (VariableClassRecup varVariable in nouvListe)
                                 {
-                                    string text = tableauB.Cell(rowt, colo).Range.Text;
                                     // Word cell text ends with end-of-cell marks, so Contains is
                                     // used instead of equality. A code that appears inside a
                                     // longer one still matches.
@@ -165,10 +164,10 @@ namespace TalmeVel
                             // added at most once, and only when every column code was found.
                             if (doss == true && listBookest.Count == nouvListe.Count)
                             {
-                                if (!listeTableauCheck.Contains(varVeriable))
+                                if (!listeTableauCheck.Contains(tableau))
                                 {
-                                    comboTableau.Items.Add(varVeriable);
-                                    listeTableauCheck.Add(varVeriable);
+                                    comboTableau.Items.Add(tableau);
+                                    listeTableauCheck.Add(tableau);
                                 }
                             }
                         }
@@ -229,7 +228,7 @@ namespace TalmeVel
                 {
                     // Runs on the UI thread before the form closes, so the save and upload use the
                     // document with the table already removed.
-                    envoiDoc(Convert.ToInt32(idModeleF));
+                    envoiDoc(idModeleF);
                     this.Close();
                 }));
                 MessageBox.Show("Le tableau a été supprimé");
@@ -244,19 +243,19 @@ namespace TalmeVel
             var folderPath = Config.dossierLocal;
             if (!Directory.Exists(folderPath))
             {
-                DirectoryInfo di = Directory.CreateDirectory(folderPath);
+                Directory.CreateDirectory(folderPath);
             }
 
             object fileName = null;
             // The ".doc" check is a substring test, so a name such as "x.docx" keeps its own
             // extension.
-            if (Globals.ThisAddIn.Application.ActiveDocument.Name.ToString().ToLower().Contains(".doc"))
+            if (Globals.ThisAddIn.Application.ActiveDocument.Name.ToLower().Contains(".doc"))
             {
-                fileName = "C:/brabevia" + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name;
+                fileName = Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name;
             }
             else
             {
-                fileName = "C:/brabevia" + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name + ".doc";
+                fileName = Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name + ".doc";
             }
 
             Object missing = System.Reflection.Missing.Value;
@@ -264,15 +263,13 @@ namespace TalmeVel
             {
                 // Deleting any earlier file first lets SaveAs write to the same path. A failed
                 // delete is ignored.
-                if (Globals.ThisAddIn.Application.ActiveDocument.Name.ToString().ToLower().Contains(".doc"))
+                if (Globals.ThisAddIn.Application.ActiveDocument.Name.ToLower().Contains(".doc"))
                 {
-                    string Filepath = "C:/brabevia/" + Globals.ThisAddIn.Application.ActiveDocument.Name;
-                    File.Delete(Filepath);
+                    File.Delete(Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name);
                 }
                 else
                 {
-                    string Filepath = "C:/brabevia/" + Globals.ThisAddIn.Application.ActiveDocument.Name + ".doc";
-                    File.Delete(Filepath);
+                    File.Delete(Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name + ".doc");
                 }
             }
             catch (Exception ex)
@@ -290,9 +287,9 @@ namespace TalmeVel
             Globals.ThisAddIn.Application.ActiveDocument.Save();
             // The upload reads a copy because Word keeps the saved file open. For example, "a.doc"
             // is copied to "a.doc2.doc".
-            System.IO.File.Copy("C:/brabevia/" + Globals.ThisAddIn.Application.ActiveDocument.Name, "C:/brabevia/" + Globals.ThisAddIn.Application.ActiveDocument.Name + "2.doc", true);
+            System.IO.File.Copy(Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name, Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name + "2.doc", true);
 
-            string filepathDoc = "C:/brabevia/" + Globals.ThisAddIn.Application.ActiveDocument.Name + "2.doc";
+            string filepathDoc = Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name + "2.doc";
             System.IO.FileInfo fileInf = new System.IO.FileInfo(filepathDoc);
             DocClass fileClass = new DocClass();
             // The stream is handed to the uploader and is not closed here.
@@ -346,18 +343,18 @@ namespace TalmeVel
             try
             {
                 XDocument xml = XDocument.Parse(e.Result);
-                var MoviesVariableDeModeleModele = (from data in xml.Descendants("DATA")
-                                                    select new VariableClassRecup()
-                                                    {
-                                                        id = (int)data.Element("id"),
-                                                        libelle = (string)data.Element("cheminScript"),
-                                                    });
+                var variables = (from data in xml.Descendants("DATA")
+                                 select new VariableClassRecup()
+                                 {
+                                     id = (int)data.Element("id"),
+                                     libelle = (string)data.Element("cheminScript"),
+                                 });
                 this.Invoke(new MethodInvoker(delegate
                 {
                     groupBox2.Visible = false;
                     groupBox1.Visible = true;
                     // When several DATA rows come back, the last row's path is the one kept.
-                    foreach (VariableClassRecup varVariable in MoviesVariableDeModeleModele)
+                    foreach (VariableClassRecup varVariable in variables)
                     {
                         textChemin.Text = varVariable.libelle;
                     }
@@ -406,20 +403,20 @@ namespace TalmeVel
             try
             {
                 XDocument xml = XDocument.Parse(e.Result);
-                var MoviesVariableDeModeleModele = (from data in xml.Descendants("DATA")
-                                                    select new VariableClassRecup()
-                                                    {
-                                                        id = (int)data.Element("ID"),
-                                                        hasTabImbrique = (int)data.Element("hasImbrique"),
-                                                        colImbrique = (string)data.Element("colImbrique"),
-                                                        libelle = (string)data.Element("libelle"),
-                                                        code = (string)data.Element("code"),
-                                                        nomColonne = (string)data.Element("colonne")
-                                                    });
+                var variables = (from data in xml.Descendants("DATA")
+                                 select new VariableClassRecup()
+                                 {
+                                     id = (int)data.Element("ID"),
+                                     hasTabImbrique = (int)data.Element("hasImbrique"),
+                                     colImbrique = (string)data.Element("colImbrique"),
+                                     libelle = (string)data.Element("libelle"),
+                                     code = (string)data.Element("code"),
+                                     nomColonne = (string)data.Element("colonne")
+                                 });
                 listeVariableChoisit = new List<VariableClassRecup>();
                 listeVariableChoisitInit = new List<VariableClassRecup>();
                 List<string> listeCheckColonne = new List<string>();
-                foreach (VariableClassRecup varVariable in MoviesVariableDeModeleModele)
+                foreach (VariableClassRecup varVariable in variables)
                 {
                     // nomColonne holds codes separated by ';'. Each code is used once, so the
                     // variables follow the column order in that string, and duplicates are
@@ -432,7 +429,7 @@ namespace TalmeVel
                             listeCheckColonne.Add(varVariableString);
                             // The LINQ query runs again on every pass, so the new objects are not
                             // the same instances as in the outer loop.
-                            foreach (VariableClassRecup varVariable2 in MoviesVariableDeModeleModele)
+                            foreach (VariableClassRecup varVariable2 in variables)
                             {
                                 if (varVariable2.code.Equals(varVariableString))
                                 {
