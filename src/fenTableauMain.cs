@@ -35,15 +35,15 @@ namespace TalmeVel
 
         private void button2_Click(object sender, EventArgs e)
         {
-            fenModifTableau fenAj = new fenModifTableau(libTab, idModele, bdd, id_SectionTabMain);
-            fenAj.Show();
+            fenModifTableau fenModif = new fenModifTableau(libTab, idModele, bdd, id_SectionTabMain);
+            fenModif.Show();
             this.Close();
         }
 
         private void button3_Click(object sender, EventArgs e)
         {
-            fenSuppTableau fenAj = new fenSuppTableau(libTab, idModele, bdd);
-            fenAj.Show();
+            fenSuppTableau fenSupp = new fenSuppTableau(libTab, idModele, bdd);
+            fenSupp.Show();
             this.Close();
         }
     }
