@@ -236,8 +236,8 @@ namespace TalmeVel
 
                 //on recupere le type du modele
                 TypeChampDV type = (TypeChampDV)comboType.SelectedItem;
-                int idTypingModele = 0;
-                int hasTypeHasChange = 0;
+                int idTypeModele = 0;
+                int hasTypeChange = 0;
 
                 // With nothing selected, idType is sent as 0 and hasTypeChange as 0. The global
                 // type id is left unchanged.
@@ -248,10 +248,10 @@ namespace TalmeVel
                     // two lines would always send 0.
                     if(Globals.ThisAddIn.idTypeModele != id_type)
                     {
-                        hasTypeHasChange = 1;
+                        hasTypeChange = 1;
                     }
                     Globals.ThisAddIn.idTypeModele = int.Parse(type.id);
-                    idTypingModele = int.Parse(type.id);
+                    idTypeModele = int.Parse(type.id);
 
                 }
 
@@ -260,9 +260,9 @@ namespace TalmeVel
                 Dictionary<string, string> postParamsNomModele = new Dictionary<string, string>();
                 postParamsNomModele.Add("idModele", "" + idModeleF);
                 postParamsNomModele.Add("nomModele", "" + textNomModel.Text);
-                postParamsNomModele.Add("idType", "" + idTypingModele);
+                postParamsNomModele.Add("idType", "" + idTypeModele);
                 postParamsNomModele.Add("idSection", "" + id_section);
-                postParamsNomModele.Add("hasTypeChange", "" + hasTypeHasChange);
+                postParamsNomModele.Add("hasTypeChange", "" + hasTypeChange);
                 if (HttpPostRequest(urlUpdateNomModeleString, postParamsNomModele).Equals("ERR"))
                 {
                     MessageBox.Show("Erreur dans la mise à jour du nom du modèle");
@@ -331,18 +331,18 @@ namespace TalmeVel
                 {
                     //on recupere le type du modele
                     TypeChampDV type = (TypeChampDV)comboType.SelectedItem;
-                    int idTypingModele = 0;
-                    int hasTypeHasChange = 0;
+                    int idTypeModele = 0;
+                    int hasTypeChange = 0;
 
                     if (type != null)
                     {
                         int id_type = int.Parse(type.id);
                         if (Globals.ThisAddIn.idTypeModele != id_type)
                         {
-                            hasTypeHasChange = 1;
+                            hasTypeChange = 1;
                         }
                         Globals.ThisAddIn.idTypeModele = int.Parse(type.id);
-                        idTypingModele = int.Parse(type.id);
+                        idTypeModele = int.Parse(type.id);
 
                     }
 
@@ -351,9 +351,9 @@ namespace TalmeVel
                     "POST",
                     new KeyValuePair<string, string>("idModele", "" + idModeleF),
                     new KeyValuePair<string, string>("nomModele", "" + textNomModel.Text),
-                    new KeyValuePair<string, string>("idType", "" + idTypingModele),
+                    new KeyValuePair<string, string>("idType", "" + idTypeModele),
                     new KeyValuePair<string, string>("idSection", "" + id_section),
-                    new KeyValuePair<string, string>("hasTypeChange", "" + hasTypeHasChange)
+                    new KeyValuePair<string, string>("hasTypeChange", "" + hasTypeChange)
                 );
                     helperModele.ResponseComplete += AddCompleteModifNomModele;
                     helperModele.Execute();
@@ -483,12 +483,10 @@ namespace TalmeVel
         /// <param name="e"></param>
         private void AddCompleteDeleteModeleLiaison(HttpResponseCompleteEventArgs e)
         {
-            string text = "";
             foreach(VariableClass champ in listChamp)
             {
                 try
                 {
-                    text += champ.libelleVariable + ";";
                     HttpHelper helper = new HttpHelper(
                                                     new Uri(String.Format("{0}/addLiaisonModeleChampDoc.php", Globals.ThisAddIn.adresseRecupUpload)),
                                                     "POST",
@@ -537,21 +535,21 @@ namespace TalmeVel
                     {
 
                         TypeChampDV type = (TypeChampDV)comboType.SelectedItem;
-                        int idTypingModele = 0;
+                        int idTypeModele = 0;
                         try
                         {
                              // With no selection, type is null and the NullReferenceException
                              // falls into this catch, so the type defaults to 0.
-                             idTypingModele = Convert.ToInt32(type.id);
+                             idTypeModele = Convert.ToInt32(type.id);
                         }
                         catch
                         {
-                            idTypingModele = 0;
+                            idTypeModele = 0;
                         }
 
 
-                        fenDupplicationModele win5 = new fenDupplicationModele(idModeleF, idTypingModele);
-                        win5.Show();
+                        fenDupplicationModele fen = new fenDupplicationModele(idModeleF, idTypeModele);
+                        fen.Show();
                         // The duplication window is shown before this dialog closes, so it is not
                         // owned by it and stays open.
                         this.Close();
