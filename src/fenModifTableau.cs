@@ -237,10 +237,10 @@ namespace TalmeVel
             try
             {
 
-                // isBonTableau only reflects the last column compared. listeNombreChampTab1 counts
+                // isBonTableau only reflects the last column compared. listeChampsTrouves counts
                 // the matches, so the final check requires every column to have matched.
                 bool isBonTableau = false;
-                List<int> listeNombreChampTab1 = new List<int>();
+                List<int> listeChampsTrouves = new List<int>();
                 // A table with a different column count is never a candidate, but its nested
                 // tables are still searched below.
                 if (tableRecup2.Columns.Count == listeVarVerif.Count)
@@ -267,7 +267,7 @@ namespace TalmeVel
                         {
 
                             isBonTableau = true;
-                            listeNombreChampTab1.Add(1);
+                            listeChampsTrouves.Add(1);
                             if (isBonTableau)
                             {
                                 tableRecup = tableRecup2;
@@ -275,11 +275,11 @@ namespace TalmeVel
                         }
                         else
                         {
-                            if (listeNombreChampTab1.Count > 0)
+                            if (listeChampsTrouves.Count > 0)
                             {
                                 // Removes one earlier match, so any mismatch keeps the count below
                                 // listeVarVerif.Count.
-                                listeNombreChampTab1.Remove(1);
+                                listeChampsTrouves.Remove(1);
                             }
                             isBonTableau = false;
                             tableRecup = null;
@@ -289,7 +289,7 @@ namespace TalmeVel
                 }
                 if (isBonTableau)
                 {
-                    if (listeNombreChampTab1.Count == listeVarVerif.Count)
+                    if (listeChampsTrouves.Count == listeVarVerif.Count)
                     {
                         // listeItem prevents the same template table from being listed twice when
                         // several Word tables, or header and footer copies, match.
@@ -600,10 +600,10 @@ namespace TalmeVel
                 listeVariableChoisitGP = new List<VariableClassRecup>();
                 // Placeholder at comboGB index 0. The code "id" matches the value saved when there
                 // is no grouping.
-                VariableClassRecup epatRoule = new VariableClassRecup();
-                epatRoule.code = "id";
-                epatRoule.libelle = "Aucun";
-                listeVariableChoisitGP.Add(epatRoule);
+                VariableClassRecup varAucun = new VariableClassRecup();
+                varAucun.code = "id";
+                varAucun.libelle = "Aucun";
+                listeVariableChoisitGP.Add(varAucun);
 
                 int isImbrique = 0;
                 int tabImbriqueIsVertical = 0;
@@ -742,14 +742,14 @@ namespace TalmeVel
                             }));
                     // The nested fields are taken from the last row's "listeSignetImbrique", a ';'
                     // list of field codes.
-                    VariableClassRecup varEPat = null;
+                    VariableClassRecup derniereVar = null;
                     foreach (VariableClassRecup var in elements)
                     {
-                        varEPat = var;
+                        derniereVar = var;
                     }
-                    if (varEPat != null)
+                    if (derniereVar != null)
                     {
-                        string[] listeVarChoisit = varEPat.listeSignetImb.Split(';');
+                        string[] listeVarChoisit = derniereVar.listeSignetImb.Split(';');
                         listVarChoisitImbrique = new List<VariableClass>();
                         listVarChoisitImbriqueInit = new List<VariableClass>();
 
@@ -920,7 +920,6 @@ namespace TalmeVel
                     }
                     foreach (VariableClassRecup var in listeVariableChoisit)
                     {
-                        string trouverTexte = tableRecup2.Cell(indexLignetableau, nombreCol).Range.Text;
                         // Uses Contains, not the exact match of rechercheTableauRechargeCombo, so
                         // cell end marks and surrounding text are tolerated.
                         if (tableRecup2.Cell(indexLignetableau, nombreCol).Range.Text.Contains(var.code.Trim()))
@@ -1144,10 +1143,10 @@ namespace TalmeVel
             {
                 try
                 {
-                    int valStr = text[res];
+                    int codeCaractere = text[res];
                     // Space (32), control characters and anything above 127 count as separators,
                     // including Word's end-of-cell marks.
-                    if (valStr < 33 || valStr > 127)
+                    if (codeCaractere < 33 || codeCaractere > 127)
                     {
                         if (!infoFinale.Equals(""))
                         {
@@ -1326,8 +1325,6 @@ namespace TalmeVel
             }
             if (varTest != null && tableRecup != null)
             {
-                object oMissing = System.Reflection.Missing.Value;
-
                 tableRecup.AllowAutoFit = true;
                 tableRecup.AutoFitBehavior(WdAutoFitBehavior.wdAutoFitWindow);
                 string grpSignet = "";
@@ -1584,22 +1581,21 @@ namespace TalmeVel
         /// </summary>
         internal static void envoiDoc(int idDoc)
         {
-            string filePath1 = Config.dossierLocal;
             // The folder is created on first use.
-            if (!System.IO.Directory.Exists(filePath1))
+            if (!System.IO.Directory.Exists(Config.dossierLocal))
             {
-                DirectoryInfo di = Directory.CreateDirectory(filePath1);
+                Directory.CreateDirectory(Config.dossierLocal);
             }
             object filename = null;
             // Names without ".doc" get ".doc" appended. A name containing ".doc" anywhere, such as
             // ".docx", is kept as is.
-            if (Globals.ThisAddIn.Application.ActiveDocument.Name.ToString().ToLower().Contains(".doc"))
+            if (Globals.ThisAddIn.Application.ActiveDocument.Name.ToLower().Contains(".doc"))
             {
-              filename = @"C:/brabevia" + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name;
+              filename = Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name;
             }
             else
             {
-                 filename = @"C:/brabevia" + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name + ".doc";
+                 filename = Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name + ".doc";
             }
             
             object oMissing = System.Reflection.Missing.Value; 
@@ -1607,15 +1603,13 @@ namespace TalmeVel
             // as a locked file, is only reported and SaveAs still runs.
             try
             {
-                if (Globals.ThisAddIn.Application.ActiveDocument.Name.ToString().ToLower().Contains(".doc"))
+                if (Globals.ThisAddIn.Application.ActiveDocument.Name.ToLower().Contains(".doc"))
                 {
-                    string path1 = @"C:/brabevia" + "/"+Globals.ThisAddIn.Application.ActiveDocument.Name;
-                    System.IO.File.Delete(path1);
+                    System.IO.File.Delete(Config.dossierLocal + "/"+Globals.ThisAddIn.Application.ActiveDocument.Name);
                 }
                 else
                 {
-                    string path2 = @"C:/brabevia" + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name +".doc";
-                    System.IO.File.Delete(path2);
+                    System.IO.File.Delete(Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name +".doc");
                 }
             }
             catch (Exception ex)
@@ -1630,8 +1624,8 @@ namespace TalmeVel
             Globals.ThisAddIn.Application.Documents.Application.ActiveDocument.Save();
             // Uploads a "2.doc" copy, overwritten each time. The file just saved is the one Word
             // now has open and may hold locked, so the copy is what gets read.
-            System.IO.File.Copy(@"C:/brabevia" + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name, @"C:/brabevia" + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name +"2.doc", true);
-            string nomDoc = @"C:/brabevia" + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name + "2.doc";
+            System.IO.File.Copy(Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name, Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name +"2.doc", true);
+            string nomDoc = Config.dossierLocal + "/" + Globals.ThisAddIn.Application.ActiveDocument.Name + "2.doc";
              FileInfo theSourceFile = new FileInfo(nomDoc);
             DocClass dc = new DocClass();           
                 // The read stream is handed to the uploader and is not closed here.
