@@ -131,7 +131,6 @@ namespace TalmeVel
                             comboBox1.SelectedIndex = i;
                         couleurCaractere = variableDansModele.couleur;
                         tailleCaractere = variableDansModele.tailleCaractere;
-                        couleurCaractere = variableDansModele.couleur;
                         police = variableDansModele.police;
                         isItalic = variableDansModele.italic;
                         isSouligne = variableDansModele.isSouligne;
@@ -370,9 +369,7 @@ namespace TalmeVel
                                // stripped to leave a whole number: "10,5" becomes "10" and "12,75"
                                // becomes "12". Other fractions, or a dot separator, make int.Parse
                                // throw; the catch shows the trace and taille stays at 11.
-                               string a = tailleCaractere.Replace(",75", "");
-                               string b = a.Replace(",5", "");
-                               taille = int.Parse(b.Replace(",25", ""));
+                               taille = int.Parse(tailleCaractere.Replace(",75", "").Replace(",5", "").Replace(",25", ""));
                            }
                            else
                            {
@@ -399,7 +396,7 @@ namespace TalmeVel
                       new KeyValuePair<string, string>("taille", taille + ""),
                       new KeyValuePair<string, string>("police", police),
                       new KeyValuePair<string, string>("libelleVariable", libelle),
-                      new KeyValuePair<string, string>("isItalic", italic+""));
+                      new KeyValuePair<string, string>("isItalic", italic));
                         helper.ResponseComplete += AddCompleteUpdateModele;
                         helper.Execute();
                         
@@ -422,12 +419,9 @@ namespace TalmeVel
 
         private void AddCompleteUpdateModele(HttpResponseCompleteEventArgs e)
         {
-            string mode = e.Response;
-
-
             // Only the exact string "ERR" counts as a failure. Any other response closes the form,
             // and the error path leaves it open.
-            if (mode.Equals("ERR"))
+            if (e.Response.Equals("ERR"))
             {
 
                 MessageBox.Show("Erreur dans l'enregistrement");
