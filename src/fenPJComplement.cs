@@ -195,7 +195,7 @@ namespace TalmeVel
 			dialog.Title = "Choisir une pièce jointe";
 			if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{
-				FileInfo cheminfichier = new FileInfo(dialog.FileName.ToString());
+				FileInfo cheminfichier = new FileInfo(dialog.FileName);
 				DocClass dc = new DocClass();
 				dc.fileStream = cheminfichier.OpenRead();
 				dc.tailleTotal = (int)cheminfichier.Length;
@@ -208,8 +208,7 @@ namespace TalmeVel
 				nomPJ = nomPJ + dc.cleGenerer + ";";
 				List<PieceJointe> listepJ = new List<PieceJointe>();
 				string[] alertepj = nomPJ.Split(';');
-				string[] array = alertepj;
-				foreach (string alerte in array)
+				foreach (string alerte in alertepj)
 				{
 					PieceJointe pj = new PieceJointe();
 					pj.libelle = alerte.Replace("_pj_critere_", "");
@@ -223,7 +222,7 @@ namespace TalmeVel
 				});
 				try
 				{
-					KeyValuePair<string, string>[] parameters = new KeyValuePair<string, string>[3]
+					KeyValuePair<string, string>[] parameters = new KeyValuePair<string, string>[]
 					{
 						new KeyValuePair<string, string>("id", varF.id),
 						new KeyValuePair<string, string>("listepj", nomPJ),
