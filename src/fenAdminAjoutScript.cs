@@ -147,7 +147,7 @@ namespace TalmeVel
                         {
                             try
                             {
-                                HttpHelper httpHelper2 = new HttpHelper(new Uri(string.Format("{0}/ajoutScriptExterne.php", Globals.ThisAddIn.adresseRecupUpload)), "POST", new KeyValuePair<string, string>[]
+                                HttpHelper httpHelper = new HttpHelper(new Uri(string.Format("{0}/ajoutScriptExterne.php", Globals.ThisAddIn.adresseRecupUpload)), "POST", new KeyValuePair<string, string>[]
 						{
 							new KeyValuePair<string, string>("libelle", this.textLibelleWSDL.Text),
 							new KeyValuePair<string, string>("description", this.richTextWSDL.Text),
@@ -157,13 +157,13 @@ namespace TalmeVel
 							new KeyValuePair<string, string>("lienWSDL", this.textLienWSDL.Text),
 							new KeyValuePair<string, string>("methodeWSDL", this.textMethodeWSDL.Text)
 						});
-                                httpHelper2.ResponseComplete += new HttpResponseCompleteEventHandler(this.AddCompleteAjoutScript);
-                                httpHelper2.Execute();
+                                httpHelper.ResponseComplete += new HttpResponseCompleteEventHandler(this.AddCompleteAjoutScript);
+                                httpHelper.Execute();
                                 return;
                             }
-                            catch (Exception ex2)
+                            catch (Exception ex)
                             {
-                                MessageBox.Show(ex2.Message);
+                                MessageBox.Show(ex.Message);
                                 return;
                             }
                         }
@@ -185,15 +185,14 @@ namespace TalmeVel
         /// </summary>
         private void AddCompleteAjoutScript(HttpResponseCompleteEventArgs e)
         {
-            string text = e.Response;
-            if (text.Equals("ERR"))
+            if (e.Response.Equals("ERR"))
             {
                 MessageBox.Show("Erreur dans l'ajout");
                 return;
             }
             // Close must run on the thread that owns the form; calling it directly from the
             // response callback would touch the form across threads.
-            base.Invoke(new MethodInvoker(delegate
+            this.Invoke(new MethodInvoker(delegate
             {
                 this.Close();
             }));
@@ -209,8 +208,8 @@ namespace TalmeVel
             {
                 try
                 {
-                    fenApercuResultat fenApercuResultat = new fenApercuResultat(this.textLienPHP.Text, this.textCle.Text);
-                    fenApercuResultat.Show();
+                    fenApercuResultat fen = new fenApercuResultat(this.textLienPHP.Text, this.textCle.Text);
+                    fen.Show();
                     return;
                 }
                 catch (Exception ex)
@@ -265,7 +264,7 @@ namespace TalmeVel
             this.label9 = new Label();
             this.groupPHP.SuspendLayout();
             this.groupWSDL.SuspendLayout();
-            base.SuspendLayout();
+            this.SuspendLayout();
             this.label1.AutoSize = true;
             this.label1.Location = new Point(9, 18);
             this.label1.Name = "label1";
@@ -421,25 +420,25 @@ namespace TalmeVel
             this.label9.Size = new Size(33, 13);
             this.label9.TabIndex = 9;
             this.label9.Text = "Lien :";
-            base.AutoScaleDimensions = new SizeF(6f, 13f);
-            base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(463, 383);
-            base.Controls.Add(this.button2);
-            base.Controls.Add(this.button1);
-            base.Controls.Add(this.checkWSDL);
-            base.Controls.Add(this.checkPHP);
-            base.Controls.Add(this.label1);
-            base.Controls.Add(this.groupWSDL);
-            base.Controls.Add(this.groupPHP);
-            base.Name = "fenAdminAjoutScript";
-            base.StartPosition = FormStartPosition.CenterScreen;
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(463, 383);
+            this.Controls.Add(this.button2);
+            this.Controls.Add(this.button1);
+            this.Controls.Add(this.checkWSDL);
+            this.Controls.Add(this.checkPHP);
+            this.Controls.Add(this.label1);
+            this.Controls.Add(this.groupWSDL);
+            this.Controls.Add(this.groupPHP);
+            this.Name = "fenAdminAjoutScript";
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Ajouter un script";
             this.groupPHP.ResumeLayout(false);
             this.groupPHP.PerformLayout();
             this.groupWSDL.ResumeLayout(false);
             this.groupWSDL.PerformLayout();
-            base.ResumeLayout(false);
-            base.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
         }
     }
 }
