@@ -310,7 +310,7 @@ namespace TalmeVel
             this.button1 = new Button();
             this.groupBox1.SuspendLayout();
             this.groupBox2.SuspendLayout();
-            base.SuspendLayout();
+            this.SuspendLayout();
             this.label1.AutoSize = true;
             this.label1.Location = new Point(12, 9);
             this.label1.Name = "label1";
@@ -380,23 +380,23 @@ namespace TalmeVel
             this.button1.Text = "Enregistrer";
             this.button1.UseVisualStyleBackColor = true;
             this.button1.Click += new EventHandler(this.button1_Click);
-            base.AutoScaleDimensions = new SizeF(6f, 13f);
-            base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(517, 328);
-            base.Controls.Add(this.button1);
-            base.Controls.Add(this.groupBox2);
-            base.Controls.Add(this.groupBox1);
-            base.Controls.Add(this.label1);
-            base.FormBorderStyle = FormBorderStyle.FixedDialog;
-            base.Name = "fenAjoutTableau";
-            base.Shown += new EventHandler(this.fenAjoutTableau_Shown);
-            base.StartPosition = FormStartPosition.CenterScreen;
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(517, 328);
+            this.Controls.Add(this.button1);
+            this.Controls.Add(this.groupBox2);
+            this.Controls.Add(this.groupBox1);
+            this.Controls.Add(this.label1);
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.Name = "fenAjoutTableau";
+            this.Shown += new EventHandler(this.fenAjoutTableau_Shown);
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Ajouter un tableau";
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
             this.groupBox2.ResumeLayout(false);
-            base.ResumeLayout(false);
-            base.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
         }
     }
 }

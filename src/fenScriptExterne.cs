@@ -158,7 +158,7 @@ namespace TalmeVel
             this.textLien = new TextBox();
             this.button1 = new Button();
             this.button2 = new Button();
-            base.SuspendLayout();
+            this.SuspendLayout();
             this.label1.AutoSize = true;
             this.label1.Location = new Point(12, 18);
             this.label1.Name = "label1";
@@ -209,24 +209,24 @@ namespace TalmeVel
             this.button2.Text = "Annuler";
             this.button2.UseVisualStyleBackColor = true;
             this.button2.Click += new EventHandler(this.button2_Click);
-            base.AutoScaleDimensions = new SizeF(6f, 13f);
-            base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(410, 203);
-            base.Controls.Add(this.button2);
-            base.Controls.Add(this.button1);
-            base.Controls.Add(this.textLien);
-            base.Controls.Add(this.label3);
-            base.Controls.Add(this.textDescription);
-            base.Controls.Add(this.label2);
-            base.Controls.Add(this.comboScript);
-            base.Controls.Add(this.label1);
-            base.FormBorderStyle = FormBorderStyle.FixedDialog;
-            base.Name = "fenScriptExterne";
-            base.Shown += new EventHandler(this.fenScriptExterne_Shown);
-            base.StartPosition = FormStartPosition.CenterScreen;
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(410, 203);
+            this.Controls.Add(this.button2);
+            this.Controls.Add(this.button1);
+            this.Controls.Add(this.textLien);
+            this.Controls.Add(this.label3);
+            this.Controls.Add(this.textDescription);
+            this.Controls.Add(this.label2);
+            this.Controls.Add(this.comboScript);
+            this.Controls.Add(this.label1);
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.Name = "fenScriptExterne";
+            this.Shown += new EventHandler(this.fenScriptExterne_Shown);
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Tableau par script";
-            base.ResumeLayout(false);
-            base.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
         }
     }
 }
